@@ -1,0 +1,169 @@
+using telrara.Data;
+using telrara.Data.Filters;
+using System.Collections.Generic;
+
+namespace telrara.Executors
+{
+    public class telraraDataRoutinsExecutor : CExecutor
+    {
+        CDataCollector _collector;
+        public override void initialize()
+        {
+            base.initialize();
+            _collector = new CDataCollector();
+            addOperationCode(6);
+            addOperationCode(7);
+            addOperationCode(8);
+            addOperationCode(9);
+            addOperationCode(26);
+            addOperationCode(17);
+            addOperationCode(18);
+            addOperationCode(22);
+            addOperationCode(23);
+            addOperationCode(24);
+        }
+
+        public override bool isCreatable()
+        {
+            return true;
+        }
+
+        public override void execute(IQuery query)
+        {
+            if (query == null)
+                return;
+            switch (query.OperationCode)
+            {
+                case 6:
+                    addDataRecord(query);
+                    break;
+                case 7:
+                    addDataRecords(query);
+                    break;
+                case 8:
+                    getRecords(query);
+                    break;
+                case 9:
+                    removeAllRecords(query);
+                    break;
+                case 26:
+                    removeRecords(query);
+                    break;
+                case 17:
+                    getRelativeTimeValueGreater(query);
+                    break;
+                case 18:
+                    getRelativeTimeValueLower(query);
+                    break;
+                case 22:
+                    getAllData(query);
+                    break;
+                case 23:
+                    setAllData(query);
+                    break;
+                case 24:
+                    dublicateDataSection(query);
+                    break;
+            }
+        }
+
+        void addDataRecord(IQuery query)
+        {
+            IDataRecord data = query.getParameter<IDataRecord>("DataRecord", null);
+            string sectionId = query.getParameter<string>("SectionId", string.Empty);
+            _collector.addData(sectionId, data);
+        }
+        void addDataRecords(IQuery query)
+        {
+            List<IDataRecord> data = query.getParameter<List<IDataRecord>>("DataRecords", null);
+            string sectionId = query.getParameter<string>("SectionId", string.Empty);
+            _collector.addData(sectionId, data);
+        }
+        void getRecords(IQuery query)
+        {
+            string sectionId = query.getParameter<string>("SectionId", string.Empty);
+            string sourceId = query.getParameter<string>("SourceId", string.Empty);
+            List<IDataRecord> result = _collector.getData(sectionId, sourceId);
+            query.setParameter("DataRecords", result);
+        }
+        void removeAllRecords(IQuery query)
+        {
+            _collector.clear();
+        }
+        void removeRecords(IQuery query)
+        {
+            string sectionId = query.getParameter<string>("SectionId", string.Empty);
+            string tag = query.getParameter<string>("Tag", string.Empty);
+            _collector.removeRecords(sectionId, tag);
+        }
+        void getRelativeTimeValueGreater(IQuery query)
+        {
+            double time = double.NaN;
+            double maxTime = double.NaN;
+            string sectionId = query.getParameter<string>("SectionId", string.Empty);
+            string sourceId = query.getParameter<string>("SourceId", string.Empty);
+            IDataFilter filter = query.getParameter<IDataFilter>("DataFilter", null);
+            double value = query.getParameter<double>("Value", 0);
+
+            List<IDataRecord> list = _collector.getData(sectionId, sourceId);
+            if (filter != null)
+                list = filter.filter(list);
+
+            for (int i = 0; i < list.Count; i++)
+            {
+                IDataRecord record = list[i];
+                if (record.Value > value)
+                {
+                    if (double.IsNaN(time) || time > record.RelativeTime)
+                        time = record.RelativeTime;
+                }
+                if (double.IsNaN(maxTime) || maxTime < record.RelativeTime)
+                    maxTime = record.RelativeTime;
+            }
+            query.setParameter("RelativeTime", time);
+            query.setParameter("MaxCalculationTime", maxTime);
+        }
+        void getRelativeTimeValueLower(IQuery query)
+        {
+            double time = double.NaN;
+            double maxTime = double.NaN;
+            string sectionId = query.getParameter<string>("SectionId", string.Empty);
+            string sourceId = query.getParameter<string>("SourceId", string.Empty);
+            IDataFilter filter = query.getParameter<IDataFilter>("DataFilter", null);
+            double value = query.getParameter<double>("Value", 0);
+
+            List<IDataRecord> list = _collector.getData(sectionId, sourceId);
+            if (filter != null)
+                list = filter.filter(list);
+
+            for (int i = 0; i < list.Count; i++)
+            {
+                IDataRecord record = list[i];
+                if (record.Value < value)
+                {
+                    if (double.IsNaN(time) || time > record.RelativeTime)
+                        time = record.RelativeTime;
+                }
+                if (double.IsNaN(maxTime) || maxTime < record.RelativeTime)
+                    maxTime = record.RelativeTime;
+            }
+            query.setParameter("RelativeTime", time);
+            query.setParameter("MaxCalculationTime", maxTime);
+        }
+        void getAllData(IQuery query)
+        {
+            query.setParameter("Data", _collector.getAllData());
+        }
+        void setAllData(IQuery query)
+        {
+            System.Collections.Generic.Dictionary<string, List<IDataRecord>> data = query.getParameter<System.Collections.Generic.Dictionary<string, List<IDataRecord>>>("Data");
+            _collector.setAllData(data);
+        }
+        void dublicateDataSection(IQuery query)
+        {
+            string sourceSectionId = query.getParameter<string>("SourceSectionId", string.Empty);
+            string destinationSectionId = query.getParameter<string>("DestinationSectionId", string.Empty);
+            _collector.dublicateData(sourceSectionId, destinationSectionId);
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Windows;
+
+namespace telrara.Executors
+{
+    public class telraraLongOperationExecutor: CExecutor
+    {
+        System.Timers.Timer _unlockTimer;
+
+        public override void initialize()
+        {
+            base.initialize();
+            _unlockTimer = new System.Timers.Timer();
+            _unlockTimer.Interval = 30000;
+            _unlockTimer.Enabled = false;
+            _unlockTimer.Elapsed += _unlockTimer_Elapsed;
+            addOperationCode(27);
+            addOperationCode(28);
+
+            telrara.Buses.MessageBus.subscribeToMessage(16, new Action<object>(onLongOperationMessage));
+            telrara.Buses.MessageBus.subscribeToMessage(14, new Action<object>(onLongOperationMessage));
+            telrara.Buses.MessageBus.subscribeToMessage(18, new Action<object>(onLongOperationMessage));
+            telrara.Buses.MessageBus.subscribeToMessage(17, new Action<object>(onLongOperationMessage));
+        }
+        void onLongOperationMessage(object arg)
+        {
+            if (_unlockTimer.Enabled)
+            {
+                _unlockTimer.Enabled = false;
+                _unlockTimer.Enabled = true;
+            }
+        }
+        void _unlockTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            _unlockTimer.Enabled = false;
+            endLongOperation(null);
+        }
+
+        public override bool isCreatable()
+        {
+            return true;
+        }
+
+        public override void execute(IQuery query)
+        {
+            if (query == null)
+                return;
+            switch (query.OperationCode)
+            {
+                case 27:
+                    startLongOperation(query);
+                    break;
+                case 28:
+                    endLongOperation(query);
+                    break;
+
+            }
+        }
+
+        void startLongOperation(IQuery query)
+        {
+            Window mainWindow = telrara.Buses.ParameterBus.getParameter<Window>("MainWindow");
+            if (mainWindow == null)
+                return;
+            if (!mainWindow.Dispatcher.CheckAccess())
+            {
+                mainWindow.Dispatcher.Invoke(new Action<IQuery>(startLongOperation), query);
+                return;
+            }
+            mainWindow.IsEnabled = false;
+            _unlockTimer.Enabled = true;
+        }
+        void endLongOperation(IQuery query)
+        {
+            Window mainWindow = telrara.Buses.ParameterBus.getParameter<Window>("MainWindow");
+            if (mainWindow == null)
+                return;
+            if (!mainWindow.Dispatcher.CheckAccess())
+            {
+                mainWindow.Dispatcher.Invoke(new Action<IQuery>(endLongOperation), query);
+                return;
+            }
+            mainWindow.IsEnabled = true;
+            _unlockTimer.Enabled = false;
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using telrara.Buses;
+using telrara.Executors;
+
+namespace telrara.Instruments
+{
+    /// <summary>
+    /// Creates a new project, deferring until ProjectSaveFinished when a save is still running so
+    /// the save is not cut off.
+    /// </summary>
+    public class telraraNewProjectInstrument : CPushButtonInstrument
+    {
+        public override void initialize()
+        {
+            base.initialize();
+
+            addComponentName("btnNewProject");
+            addComponentName("mnuNewProject");
+
+            setToolTip("New");
+            setHotKeyToolTip("Ctrl+N");
+
+            MessageBus.subscribeToMessage(MessageBus.eMessage.ProjectSaveFinished, onProjectSaveFinished);
+        }
+
+        public override bool isCreatable()
+        {
+            return true;
+        }
+
+        public override void select()
+        {
+            base.select();
+
+            CQuery saveQuery = new CQuery(CQuery.eQuery.IsAsyncProjectOperationsRunning);
+            MessageBus.sendQuery(saveQuery);
+            if (saveQuery.getParameter<bool>("IsOperationCancelled", false) == true)
+            {
+                return;
+            }
+
+            // Deferred requests collapse into one flag; several clicks during a save create only
+            // one project.
+            if (saveQuery.getParameter<bool>("WaitSaveFinished", false) == true)
+            {
+                _isSelectAfterProjectSave = true;
+                return;
+            }
+
+            MessageBus.sendQuery(CQuery.eQuery.NewProject);
+            MessageBus.sendMessage(MessageBus.eMessage.ProjectChanged);
+        }
+
+        /// <summary>
+        /// Replays a deferred New on the main thread; note this path sends no ProjectChanged
+        /// message, unlike the direct path in select.
+        /// </summary>
+        private void onProjectSaveFinished(object arg)
+        {
+            if (_isSelectAfterProjectSave)
+            {
+                _isSelectAfterProjectSave = false;
+                MessageBus.sendQueryInMainThread(new CQuery(CQuery.eQuery.NewProject));
+            }
+        }
+
+        bool _isSelectAfterProjectSave;
+    }
+}

@@ -1,0 +1,66 @@
+using telrara.Buses;
+using telrara.Executors;
+
+namespace telrara.Instruments
+{
+    /// <summary>
+    /// Shows the open dialog, but if a save is still running it defers opening until
+    /// ProjectSaveFinished.
+    /// </summary>
+    public class telraraOpenProjectInstrument : CPushButtonInstrument
+    {
+        public override void initialize()
+        {
+            base.initialize();
+
+            addComponentName("btnOpenProject");
+            addComponentName("mnuOpenProject");
+
+            setToolTip("Open");
+            setHotKeyToolTip("Ctrl+O");
+
+            MessageBus.subscribeToMessage(MessageBus.eMessage.ProjectSaveFinished, onProjectSaveFinished);
+        }
+
+        public override bool isCreatable()
+        {
+            return true;
+        }
+
+        public override void select()
+        {
+            base.select();
+
+            CQuery saveQuery = new CQuery(CQuery.eQuery.IsAsyncProjectOperationsRunning);
+            MessageBus.sendQuery(saveQuery);
+            if (saveQuery.getParameter<bool>("IsOperationCancelled", false) == true)
+            {
+                return;
+            }
+
+            // Only a flag is stored; repeated clicks during one save still give a single open.
+            if (saveQuery.getParameter<bool>("WaitSaveFinished", false) == true)
+            {
+                _isOpenAfterProjectSave = true;
+                return;
+            }
+
+            MessageBus.sendQuery(new CQuery(CQuery.eQuery.OpenProject));
+        }
+
+        /// <summary>
+        /// The flag is cleared before sending so each deferred request opens once; the main-thread
+        /// send keeps the dialog on the UI thread.
+        /// </summary>
+        private void onProjectSaveFinished(object arg)
+        {
+            if (_isOpenAfterProjectSave)
+            {
+                _isOpenAfterProjectSave = false;
+                MessageBus.sendQueryInMainThread(new CQuery(CQuery.eQuery.OpenProject));
+            }
+        }
+
+        bool _isOpenAfterProjectSave;
+    }
+}

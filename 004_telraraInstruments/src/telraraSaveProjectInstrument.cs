@@ -1,0 +1,37 @@
+using telrara.Buses;
+using telrara.Executors;
+
+namespace telrara.Instruments
+{
+    /// <summary>
+    /// Saves the current project and notifies listeners that the project changed.
+    /// </summary>
+    public class telraraSaveProjectInstrument : CPushButtonInstrument
+    {
+        public override void initialize()
+        {
+            base.initialize();
+
+            addComponentName("btnSaveProject");
+            addComponentName("mnuSaveProject");
+
+            setToolTip("Save");
+            setHotKeyToolTip("Ctrl+S");
+        }
+
+        public override bool isCreatable()
+        {
+            return true;
+        }
+        
+        public override void select()
+        {
+            base.select();
+
+            MessageBus.sendQuery(new CQuery(CQuery.eQuery.SaveProject));
+            // Sent right after the query returns, which may be before an asynchronous save has
+            // finished.
+            MessageBus.sendMessage(MessageBus.eMessage.ProjectChanged);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace FireDistance.BaseClasses
+{
+    public static class ConstructionClassExtentions
+    {
+        public static string ToLocalizedString(this ConstructionClass constructionClass) => constructionClass.ToString();
+    }
+}

@@ -1,0 +1,7 @@
+namespace FireDistance.BaseClasses
+{
+    public interface IImagedObject
+    {
+        string ImageName { get; }
+    }
+}

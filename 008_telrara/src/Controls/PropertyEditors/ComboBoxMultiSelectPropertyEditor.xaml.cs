@@ -1,0 +1,106 @@
+/*
+ * Multi-selection editor. The combo box lists the linked CComboBoxMultiProperty's Items and is
+ * given its SelectedItems, and each selection change writes the selection back through setValue
+ * and reports it with onValueChangedByUser. Linking also runs one setValue with the current
+ * selection and then restores the IsModelChanged flag on ParameterBus to its earlier value.
+ */
+using telrara.Buses;
+using telrara.Objects;
+using System.Windows.Controls;
+
+namespace telrara.Controls.PropertyEditors
+{
+    /// <summary>
+    /// ComboBoxMultiSelectPropertyEditor.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ComboBoxMultiSelectPropertyEditor : UserControl, IPropertyEditor
+    {
+        //連動させる PropertyClass のインスタンス
+        private CComboBoxMultiProperty _linkedProperty;
+
+        public ComboBoxMultiSelectPropertyEditor()
+        {
+            InitializeComponent();
+            this.DataContext = this;            //追加で指定しないとバインドできないので追加
+
+        }
+
+        #region IPropertyEditメンバ
+        /// <summary>
+        /// 連動させる プロパティクラスのインスタンス
+        /// </summary>
+        public IProperty LinkedProperty
+        {
+            get { return this._linkedProperty; }
+            set
+            {
+                //友クラス
+                this._linkedProperty = (CComboBoxMultiProperty)value;
+                comboBox.ItemsSource = this._linkedProperty.Items;
+                comboBox.SelectedItems = this._linkedProperty.SelectedItems;
+                comboBox.onSelectedChanged += onSelectedChanged;
+
+                // The flag is read first, defaulting to false, and written back after setValue.
+                // Any change that syncing the existing selection makes to it is undone; for
+                // example, a false flag stays false.
+                bool isModelChanged = ParameterBus.getParameter<bool>("IsModelChanged" , false );
+                _linkedProperty.setValue(_linkedProperty.SelectedItems);
+                ParameterBus.setParameter("IsModelChanged", isModelChanged );
+                
+            }
+        }
+
+        void onSelectedChanged()
+        {
+            // Unlike the initial sync, a change made in the combo box is reported as a user
+            // change, and the IsModelChanged flag is not restored.
+            _linkedProperty.setValue(_linkedProperty.SelectedItems);
+            _linkedProperty.onValueChangedByUser();
+        }
+
+        public string PropertyName
+        {
+            get
+            {
+                if (this._linkedProperty != null)
+                {
+                    return _linkedProperty.DisplayName;
+                }
+                return string.Empty;
+            }
+        }
+        
+        /// <summary>
+        /// プロパティが変更可能か。
+        /// </summary>
+        public bool IsPropertyEnabled
+        {
+            get
+            {
+                if (this._linkedProperty != null)
+                {
+                    return !_linkedProperty.IsReadOnly;
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 入力フィールドの幅
+        /// </summary>
+        public double WidthEditField
+        {
+            get
+            {
+                if (this._linkedProperty != null)
+                {
+                    return _linkedProperty.WidthEditField;
+                }
+                return -1.0;
+
+            }
+        }
+        #endregion
+
+    }
+}

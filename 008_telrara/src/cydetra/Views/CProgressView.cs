@@ -1,0 +1,98 @@
+/*
+ * Shows a progress dialog whenever an IProgressInfo arrives on the MT_PROGRESS message and closes
+ * it after the message's timeout. initialize must run first, because it creates the timer and
+ * subscribes onMessage. The dialog is created and closed only on the main window's dispatcher
+ * thread, and each new message restarts the close timer.
+ */
+using telrara.Buses;
+using telrara.Controls;
+using telrara.Utils;
+using telrara.Views;
+using cydetra.Enums;
+using System;
+using System.Timers;
+using System.Windows;
+
+namespace cydetra.Views
+{
+    public abstract class CProgressView : CView
+    {
+        private ProgressDialog _dialog;
+        private Timer _closeTimer;
+        public override void initialize()
+        {
+            base.initialize();
+            _closeTimer = new Timer();
+            _closeTimer.Elapsed += _closeTimer_Elapsed;
+            MessageBus.subscribeToMessage((int)TMessageType.MT_PROGRESS, onMessage);
+        }
+
+        /// <summary>
+        /// System.Timers.Timer raises Elapsed on a pool thread, so closeDialog marshals itself onto
+        /// the dispatcher.
+        /// </summary>
+        private void _closeTimer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            // Disabling first makes the timer one-shot.
+            _closeTimer.Enabled = false;
+            closeDialog();
+        }
+       
+        private void closeDialog()
+        {
+            if (_dialog == null)
+                return;
+
+            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            if (MainWindow == null)
+                return;
+            // Re-enters itself on the UI thread, so Close always runs where the window was
+            // created.
+            if (!MainWindow.Dispatcher.CheckAccess())
+            {
+                MainWindow.Dispatcher.Invoke(closeDialog);
+                return;
+            }
+
+            _dialog.Close();
+            _dialog = null;
+        }
+        public override void linkWithControl(object control)
+        {
+            
+        }
+        public void onMessage(Object arg)
+        {
+            var info = arg as IProgressInfo;
+            if (info == null)
+                return;
+
+            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            if (MainWindow == null)
+                return;
+            if (!MainWindow.Dispatcher.CheckAccess())
+            {
+                MainWindow.Dispatcher.Invoke(() => onMessage(arg));
+                return;
+            }
+            // Stops a pending close from an earlier message, so the new timeout counts from now.
+            _closeTimer.Enabled = false;
+            if (_dialog == null)
+                _dialog = new ProgressDialog(false, false);
+            _dialog.Title = info.Title;
+            _dialog.setMessage(info.Message);
+            _dialog.setProgress(info.Procent);
+            // A zero or negative timeout closes the dialog at once instead of showing it.
+            if (info.Timeout <= 0)
+            {
+                closeDialog();
+                return;
+            }
+            // Timeout is in seconds; for example, 5 gives an interval of 5000 ms.
+            _closeTimer.Interval = (info.Timeout * 1000);
+            _closeTimer.Enabled = true;
+            _dialog.Show();
+
+        }
+    }
+}
