@@ -18,7 +18,7 @@ namespace telrara.Controls
 {
     public partial class ProgressDialog : Window, INotifyPropertyChanged
     {
-        public ProgressDialog(bool isBtnCancelVisible, bool isSubProgressVisible, Action action)
+        public ProgressDialog(bool isBtnCancelVisible, bool isSubProgressVisible, Action action = null)
         {
             // The flags are fixed here, and the visibility properties never raise PropertyChanged,
             // so the layout chosen at construction stays as it is.
@@ -39,6 +39,9 @@ namespace telrara.Controls
         {
             // Starting the work in Loaded, not in the constructor, means the window exists on
             // screen before the action reports progress to it.
+            // A dialog made without an action only shows the status it is given.
+            if (_action == null)
+                return;
             _actionThread = new Thread(_action.Invoke);
             _actionThread.Start();
         }
@@ -60,7 +63,7 @@ namespace telrara.Controls
 
         public void KillCurrentAction()
         {
-            _actionThread.Abort();
+            _actionThread?.Abort();
         }
         protected virtual void OnPropertyChanged(string propertyName)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using telrara.Buses;
 using telrara.Executors;
+using telrara.Info;
 using telrara.Model;
 using telrara.Objects;
 
@@ -42,7 +43,7 @@ namespace telrara.Instruments
                 // Reset for each object, so afterObjectCreate can cancel just this one. A
                 // cancelled object is still parented, but it is not used as the next parent.
                 _CreatingCancelled = false;
-                var query = new CQuery((int)OperationCode.CREATE_OBJECT_BY_CLASSNAME, "ClassName", className);
+                var query = new CQuery((int)QueryCode.CREATE_OBJECT, "ClassName", className);
                 MessageBus.sendQuery(query);
                 var obj = query.getParameter<IObject>("Object");
                 if (obj != null)
@@ -64,7 +65,7 @@ namespace telrara.Instruments
             }
             if (firstObj != null)
             {
-                MessageBus.sendMessage((int)OperationCode.UPDATE_OBJECT_PROPERTIES_TABLE, null);
+                MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, null);
                 setCurrentObject(firstObj);
             }
         }

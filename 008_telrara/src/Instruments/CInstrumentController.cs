@@ -24,12 +24,12 @@ namespace telrara.Instruments
             _instruments = new List<IInstrument>();
             loadingInstruments();
             activateInstruments();
-            MessageBus.subscribeToMessage((int)OperationCode.CURSOR_VALUE_CHANGED, onCursorChanged);
+            MessageBus.subscribeToMessage((int)MessageCode.CURSOR_CHANGED, onCursorChanged);
             // When the properties table is updated, enablement is re-checked the same way as on a
             // cursor change.
-            MessageBus.subscribeToMessage((int)OperationCode.UPDATE_OBJECT_PROPERTIES_TABLE, onCursorChanged);
-            MessageBus.subscribeToMessage((int)OperationCode.EXECUTE_INSTRUMENT_FUNCTION, onExecuteInstrumentFunction);
-            MessageBus.subscribeToMessage((int)OperationCode.UPDATE_INSTRUMENTS, onUpdateInstruments);
+            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, onCursorChanged);
+            MessageBus.subscribeToMessage((int)MessageCode.EXECUTE_INSTRUMENT_FUNCTION, onExecuteInstrumentFunction);
+            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_INSTRUMENTS, onUpdateInstruments);
         }
         private void loadingInstruments()
         {
@@ -76,7 +76,7 @@ namespace telrara.Instruments
                 var componentNames = instrument.getComponentNames();
                 foreach(var componentName in componentNames)
                 {
-                    var query = new CQuery((int)OperationCode.GET_COMPONENT_BY_NAME, "ComponentName", componentName);
+                    var query = new CQuery((int)QueryCode.GET_COMPONENT_BY_NAME, "ComponentName", componentName);
                     MessageBus.sendQuery(query);
                     var component = query.getParameter<object>("Component", null);
                     instrument.linkWithControl(component);

@@ -1,4 +1,5 @@
 using telrara.Buses;
+using telrara.Info;
 
 namespace telrara.Model
 {
@@ -24,7 +25,7 @@ namespace telrara.Model
             _currentObject = obj;
             if (rr && _isChangeMessageEnabled)
             {
-                MessageBus.sendMessage(MessageType.CURSOR_CHANGED, obj);
+                MessageBus.sendMessage((int)MessageCode.CURSOR_CHANGED, obj);
             }
         }
 

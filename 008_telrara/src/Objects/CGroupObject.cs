@@ -1,4 +1,5 @@
 using telrara.Buses;
+using telrara.Info;
 using telrara.Common;
 using System;
 using System.Collections.Generic;
@@ -68,7 +69,7 @@ namespace telrara.Objects
         {
             UpdateProperties();
 
-            MessageBus.sendMessage(MESSAGE.OBJECT_UPDATED, this); 
+            MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, this); 
         }
 
         public void removeObject(IObject obj)
@@ -82,7 +83,7 @@ namespace telrara.Objects
             UpdateProperties();
 
             // The removed member is sent in the message, not the group.
-            MessageBus.sendMessage(MESSAGE.OBJECT_UPDATED, obj);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, obj);
         }
 
         /// <summary>

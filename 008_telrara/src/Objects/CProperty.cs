@@ -1,4 +1,5 @@
 using telrara.Buses;
+using telrara.Info;
 using telrara.Model;
 using System;
 using System.ComponentModel;
@@ -319,7 +320,7 @@ namespace telrara.Objects
             // handler always runs.
             if (_linkedObject != null && _linkedObject.IsChangeNotificationEnabled)
             {
-                MessageBus.sendMessage(MessageType.PROPERTY_VALUE_CHANGED, this);
+                MessageBus.sendMessage((int)MessageCode.OBJECT_PROPERTY_CHANGED, this);
             }
 
             // Any programmatic change marks the model as changed, even when no object is linked.

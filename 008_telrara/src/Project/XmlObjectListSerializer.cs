@@ -1,6 +1,7 @@
 using telrara.Buses;
 using telrara.Common;
 using telrara.Executors;
+using telrara.Info;
 using telrara.Objects;
 using System;
 using System.Collections.Generic;
@@ -248,7 +249,7 @@ namespace telrara.Project
         {
             // The object is created by whatever answers CREATE_OBJECT_BY_CLASS_NAME on the bus;
             // null means no class was found.
-            CQuery args = new CQuery((int)EQueryCommand.CREATE_OBJECT_BY_CLASS_NAME);
+            CQuery args = new CQuery((int)QueryCode.CREATE_OBJECT);
             args.setParameter("ClassName", className); // Класс.
 
             // Запрос на создание объекта по имени класса.

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using telrara.Buses;
+using telrara.Info;
 using telrara.Controls;
 using telrara.Objects;
 using telrara.Controls.PropertyEditors;
@@ -41,7 +42,7 @@ namespace telrara.Views
         {
             base.initialize();
             // The handler refreshes only when the message argument is the current object itself.
-            MessageBus.subscribeToMessage(MessageBus.MessageType.MESSAGE_TYPE_UPDATE_PROPERTIES, onUpdatePropertyView);
+            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, onUpdatePropertyView);
         }
 
         /// <summary>

@@ -42,8 +42,8 @@ namespace telrara.Views
 
             loadingViews();
             activateViews();
-            MessageBus.subscribeToMessage(MessageBus.MessageType.MESSAGE_TYPE_UPDATE_VIEWS, onUpdateAllViews);
-            MessageBus.subscribeToMessage(MessageBus.MessageType.MESSAGE_TYPE_NOTIFY_CURSOR_CHANGED, onCursorChanged);
+            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_ALL_VIEWS, onUpdateAllViews);
+            MessageBus.subscribeToMessage((int)MessageCode.CURSOR_CHANGED, onCursorChanged);
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace telrara.Views
                     // read back from the "Component" parameter after sendQuery returns. A missing
                     // component arrives as null, which the shown linkWithControl implementations
                     // ignore.
-                    CQuery query = new CQuery(QueryType.QUERY_TYPE_GET_COMPONENT_BY_NAME, "ComponentName", componentName);
+                    CQuery query = new CQuery((int)QueryCode.GET_COMPONENT_BY_NAME, "ComponentName", componentName);
                     MessageBus.sendQuery(query);
                     var component = query.getParameter<object>("Component");
                     view.linkWithControl(component);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows;
 using telrara.Common;
-using telrara.Constants;
+using telrara.Info;
 using telrara.Executors;
 using telrara.Objects;
 using telrara.Buses;
@@ -61,13 +61,13 @@ namespace telrara.Views.TreeView
 
             // Only a change of the "Name" property is acted on, by relabelling the node and
             // rebuilding the tree.
-            MessageBus.subscribeToMessage((int)Constants.EMessages.PROPERTY_CHANGED, onObjectPropertyChanged);
+            MessageBus.subscribeToMessage((int)MessageCode.OBJECT_PROPERTY_CHANGED, onObjectPropertyChanged);
 
-            MessageBus.subscribeToMessage((int)EMessages.EXPAND_TREE_ELEMENTS, onExpandItems);
+            MessageBus.subscribeToMessage((int)MessageCode.EXPAND_ALL_TREE_VIEW_ITEMS, onExpandItems);
 
-            MessageBus.subscribeToMessage((int)EMessages.COLLAPSE_TREE_ELEMENTS, onCollapseItems);
+            MessageBus.subscribeToMessage((int)MessageCode.COLLAPSE_ALL_TREE_VIEW_ITEMS, onCollapseItems);
 
-            setCreateContextMenuQueryCode((int)EQueries.CREATE_TREE_VIEW_CONTEXT_MENU);
+            setCreateContextMenuQueryCode((int)QueryCode.CREATE_OBJECT_TREE_CONTEXT_MENU);
         }
 
         public override void linkWithControl(object control)
@@ -213,13 +213,13 @@ namespace telrara.Views.TreeView
 
                 // The delete query asks for a confirmation dialog and a cursor move after
                 // deletion; a full update follows so every view refreshes.
-                CQuery query = new CQuery((int)EQueries.DELETE_OBJECT, "Object", obj);
+                CQuery query = new CQuery((int)QueryCode.DELETE_OBJECT, "Object", obj);
                 query.setParameter("IsShowQueryDialog", true);
                 query.setParameter("IsChangeCursorAfterDeleting", true);
 
                 MessageBus.sendQuery(query);
 
-                MessageBus.sendMessage((int)Constants.EMessages.UPDATE_ALL, null);
+                MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
 
                 // The rebuild can take keyboard focus away, and Delete works only while the tree
                 // has focus, so focus is given back to keep repeated deletes working.

@@ -8,7 +8,7 @@ using telrara.Buses;
 using telrara.Controls;
 using telrara.Utils;
 using telrara.Views;
-using cydetra.Enums;
+using telrara.Info;
 using System;
 using System.Timers;
 using System.Windows;
@@ -24,7 +24,7 @@ namespace cydetra.Views
             base.initialize();
             _closeTimer = new Timer();
             _closeTimer.Elapsed += _closeTimer_Elapsed;
-            MessageBus.subscribeToMessage((int)TMessageType.MT_PROGRESS, onMessage);
+            MessageBus.subscribeToMessage((int)MessageCode.SHOW_PROGRESS, onMessage);
         }
 
         /// <summary>
