@@ -16,7 +16,12 @@ namespace telrara.Buses
 
 		public static void addRecord(MessagePriority priority, string message)
 		{
+			// Records may come from several threads at once; one writer at a time.
+			lock (_lock)
+				writeToFile(priority, message);
 		}
+
+		private static readonly object _lock = new object();
 
 		public static void clearLog()
 		{

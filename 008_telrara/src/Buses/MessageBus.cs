@@ -76,7 +76,7 @@ namespace telrara.Buses
 		/// </summary>
 		public static void sendQueryInMainThread(IQuery query)
 		{
-			var window = ParameterBus.getParameter<Window>("MainWindow");
+			var window = ParameterBus.getParameter<Window>("MainWindow", null);
 			if (window == null)
 				return;
 

@@ -36,7 +36,7 @@ namespace telrara.Views
         public override void update()
         {
             base.update();
-            Window mainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            Window mainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
             // Without a registered main window, the update does nothing.
             if (mainWindow == null) return;
             if (!mainWindow.Dispatcher.CheckAccess())

@@ -60,7 +60,7 @@ namespace telrara.Views
                 LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "Scan folder " + folderName);
                 enumerator.scanFolder(folderName, _views);
             }
-            LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "Found modules: " + _moduleFolders.Count);
+            LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "Found modules: " + _views.Count);
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace telrara.Views
                     // ignore.
                     CQuery query = new CQuery((int)QueryCode.GET_COMPONENT_BY_NAME, "ComponentName", componentName);
                     MessageBus.sendQuery(query);
-                    var component = query.getParameter<object>("Component");
+                    var component = query.getParameter<object>("Component", null);
                     view.linkWithControl(component);
                 }
             }

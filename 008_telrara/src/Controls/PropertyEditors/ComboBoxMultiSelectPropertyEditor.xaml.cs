@@ -53,8 +53,9 @@ namespace telrara.Controls.PropertyEditors
         void onSelectedChanged()
         {
             // Unlike the initial sync, a change made in the combo box is reported as a user
-            // change, and the IsModelChanged flag is not restored.
-            _linkedProperty.setValue(_linkedProperty.SelectedItems);
+            // change, and the IsModelChanged flag is not restored. The combo box edits
+            // SelectedItems in place, so a copy is passed for setValue to see a new value.
+            _linkedProperty.setValue(new System.Collections.Generic.Dictionary<string, object>(_linkedProperty.SelectedItems));
             _linkedProperty.onValueChangedByUser();
         }
 

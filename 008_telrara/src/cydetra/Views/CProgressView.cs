@@ -43,7 +43,7 @@ namespace cydetra.Views
             if (_dialog == null)
                 return;
 
-            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
             if (MainWindow == null)
                 return;
             // Re-enters itself on the UI thread, so Close always runs where the window was
@@ -67,7 +67,7 @@ namespace cydetra.Views
             if (info == null)
                 return;
 
-            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
             if (MainWindow == null)
                 return;
             if (!MainWindow.Dispatcher.CheckAccess())
