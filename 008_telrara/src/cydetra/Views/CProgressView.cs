@@ -8,7 +8,7 @@ using telrara.Buses;
 using telrara.Controls;
 using telrara.Utils;
 using telrara.Views;
-using cydetra.Enums;
+using telrara.Info;
 using System;
 using System.Timers;
 using System.Windows;
@@ -24,7 +24,7 @@ namespace cydetra.Views
             base.initialize();
             _closeTimer = new Timer();
             _closeTimer.Elapsed += _closeTimer_Elapsed;
-            MessageBus.subscribeToMessage((int)TMessageType.MT_PROGRESS, onMessage);
+            MessageBus.subscribeToMessage((int)MessageCode.SHOW_PROGRESS, onMessage);
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace cydetra.Views
             if (_dialog == null)
                 return;
 
-            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
             if (MainWindow == null)
                 return;
             // Re-enters itself on the UI thread, so Close always runs where the window was
@@ -67,7 +67,7 @@ namespace cydetra.Views
             if (info == null)
                 return;
 
-            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow");
+            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
             if (MainWindow == null)
                 return;
             if (!MainWindow.Dispatcher.CheckAccess())
