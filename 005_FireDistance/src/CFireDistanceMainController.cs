@@ -1,6 +1,6 @@
 using telrara.Buses;
 using telrara.Controllers;
-using telrara.Enums.Controllers;
+using telrara.Model;
 using telrara.Modules;
 using System.Collections.Generic;
 using System.Windows;
@@ -34,6 +34,9 @@ namespace FireDistance
                                         "Nevron.Presentation.dll",
                                         "Nevron.System.dll",
                                         "NLog.dll"});
+
+            // A new project starts with one facade.
+            CModel.addDefaultObjectClassName("Building");
 
             // Base setup must run first, because it is what leaves _model ready for the call
             // below.

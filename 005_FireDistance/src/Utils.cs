@@ -1,4 +1,3 @@
-using telrara.Math;
 using FireDistance.Controls;
 using System;
 using System.Security.AccessControl;

@@ -42,6 +42,9 @@ namespace FireDistance.BaseClasses
             addProperty(new CDoubleProperty("UIScale", this, "_UIScale"));
         }
 
+        public override string getDefaultName() => Resources.DefaultValues;
+        public override bool isCreatable() => false;
+
         public void SaveDefaultValues()
         {
             foreach (IProperty d in getProperties())
