@@ -8,7 +8,6 @@ using System.IO;
 using telrara.Controls;
 using System;
 using FireDistance.BaseClasses;
-using telrara.Data.Reports;
 
 namespace FireDistance.Instruments
 {

@@ -2,15 +2,10 @@ using telrara.Buses;
 using telrara.Executors;
 using telrara.Info;
 using telrara.Objects;
-using telrara.Utils.Data;
-using telrara.Utils.Environment;
-using telrara.Utils.Functions;
 using telrara.Views;
 using CefSharp;
 using CefSharp.Wpf;
 using FireDistance.BaseClasses;
-using FireDistance.Buses;
-using FireDistance.Executors;
 using Microsoft.Win32;
 using System;
 using System.IO;
@@ -34,7 +29,7 @@ namespace FireDistance.Views
         {
             base.initialize();
             this.addComponentName("webBrowser");
-            MessageBus.subscribeToMessage(MessageBus.MessageKind.UpdateObject, new Action<object>(this.OnUpdateMessage));
+            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_OBJECT_REPORT, new Action<object>(this.OnUpdateMessage));
         }
 
         public override bool isCreatable()
@@ -102,7 +97,7 @@ namespace FireDistance.Views
                     else
                     {
                         // если в кэше нет HTML - компилируем его и открываем
-                        var cpl = new CQuery(QueryKind.CreateHtmlReport);
+                        var cpl = new CQuery((int)FireDistance.Info.FireDistanceQueryCode.CREATE_REPORT_PREVIEW);
                         cpl.setParameter("ReportingObject", current_reporting_object);
                         cpl.setParameter("LatexFileName", temp_latex);
                         cpl.setParameter("HtmlFileName", temp_html);
@@ -110,7 +105,7 @@ namespace FireDistance.Views
                         // changes on success; on failure the previous page stays and is still made
                         // visible.
                         MessageBus.sendQuery(cpl);
-                        if (cpl.ResultCode == ResultCode.Ok)
+                        if (cpl.ResultCode == ResultCode.RESULT_SUCCESS)
                             this._webBrowser.Address = temp_html;
                     }
                 }

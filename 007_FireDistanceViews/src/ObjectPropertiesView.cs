@@ -1,23 +1,12 @@
-using telrara.Fields;
 using telrara.Objects;
 using telrara.Properties;
-using telrara.Utils.Data;
-using telrara.Utils.Functions;
 using telrara.Views;
-using telrara.Views.PropertyView;
-using telrara.Utils.Environment;
 using System.Windows.Controls;
 using System.Windows;
 using telrara.Buses;
-using telrara.Objects.Fields;
 using System.Runtime.CompilerServices;
-using FireDistance.Services;
-using FireDistance.Functions;
-using telrara.Utils.Math;
 using FireDistance.BaseClasses;
 using System.Windows.Threading;
-using FireDistance.Executors;
-using FireDistance.Utils;
 
 namespace FireDistance.Views
 {

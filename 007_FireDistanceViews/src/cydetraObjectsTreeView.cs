@@ -1,15 +1,11 @@
 using telrara.Objects;
-using telrara.Utils.Functions;
-using telrara.Utils.Threading;
 using telrara.Utils.Tree;
-using telrara.Utils.Visitor;
 using telrara.Views;
 using telrara.Views.TreeView;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using FireDistance.Objects;
 using telrara.Buses;
 using FireDistance.BaseClasses;
 
