@@ -2,6 +2,7 @@ using telrara.Helpers;
 using telrara.Objects;
 using telrara.Types;
 using telrara.Views;
+using telrara.Info;
 
 namespace telrara.Executors
 {
@@ -17,7 +18,7 @@ namespace telrara.Executors
         {
             base.initialize();
 
-            addOperationCode(OperationCodes.CREATE_OBJECT);
+            addOperationCode((int)QueryCode.CREATE_OBJECT);
 
             _objectFactory = new CObjectFactory();
             _objectFactory.initialize();

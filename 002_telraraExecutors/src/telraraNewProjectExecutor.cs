@@ -5,6 +5,7 @@ using telrara.Objects;
 using telrara.Properties;
 using telrara.Types;
 using telrara.Views;
+using telrara.Info;
 
 namespace telrara.Executors
 {
@@ -18,7 +19,7 @@ namespace telrara.Executors
         {
             base.initialize();
 
-            addOperationCode(OperationCodes.NEW_PROJECT);
+            addOperationCode((int)QueryCode.NEW_PROJECT);
         }
 
         public override bool isCreatable()
@@ -37,16 +38,16 @@ namespace telrara.Executors
                 ParameterBus.setParameter(ParameterNames.PROJECT_FILE_NAME, string.Empty);
                 ParameterBus.setParameter(ParameterNames.PROJECT_NAME, Resources.NewProject);
 
-                CQuery closeProjectQuery = new CQuery(OperationCodes.CLOSE_PROJECT);
+                CQuery closeProjectQuery = new CQuery((int)QueryCode.CLEAR_MODEL);
                 // Sent as max-priority queries so the close and undo reset run ahead of queued
                 // work, before the model is repopulated.
-                MessageBus.sendMessage(MessageCodes.MAX_PRIORITY_QUERY, closeProjectQuery);
+                MessageBus.sendMessage((int)MessageCode.QUERY, closeProjectQuery);
 
-                CQuery resetUndoRedoStackQuery = new CQuery(OperationCodes.RESET_UNDO_REDO_STACK);
-                MessageBus.sendMessage(MessageCodes.MAX_PRIORITY_QUERY, resetUndoRedoStackQuery);
+                CQuery resetUndoRedoStackQuery = new CQuery((int)QueryCode.RESET_UNDO_REDO_STACK);
+                MessageBus.sendMessage((int)MessageCode.QUERY, resetUndoRedoStackQuery);
 
                 CQuery initialQuery = new CQuery(4);
-                MessageBus.sendMessage(MessageCodes.MAX_PRIORITY_QUERY, initialQuery);
+                MessageBus.sendMessage((int)MessageCode.QUERY, initialQuery);
 
                 // Cleared after the initial population so the objects created for the new project
                 // do not count as unsaved changes.
@@ -54,9 +55,9 @@ namespace telrara.Executors
 
                 _model.Cursor.Object = _model.getFirstObject<IObject>();
 
-                MessageBus.sendMessage(MessageCodes.UPDATE_VIEWS, null);
+                MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
 
-                MessageBus.sendQuery(OperationCodes.COMPUTE_CONNECTED);
+                MessageBus.sendQuery((int)QueryCode.COMPUTE_CONNECTED);
             });
         }
     }

@@ -5,6 +5,8 @@ using telrara.Objects;
 using telrara.Project;
 using telrara.Properties;
 using telrara.Utils;
+using telrara.Info;
+using telrara.Types;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,10 +34,10 @@ namespace telrara.Executors
         {
             base.initialize();
 
-            addOperationCode(OperationCodes.SAVE_PROJECT);
-            addOperationCode(OperationCodes.SAVEAS_PROJECT);
-            addOperationCode(OperationCodes.OPEN_PROJECT);
-            addOperationCode(OperationCodes.CHECK_MODEL_CHANGES_SAVED);
+            addOperationCode((int)QueryCode.SAVE_PROJECT);
+            addOperationCode((int)QueryCode.SAVE_AS_PROJECT);
+            addOperationCode((int)QueryCode.OPEN_PROJECT);
+            addOperationCode((int)QueryCode.CHECK_MODEL_CHANGES_SAVED);
         }
 
         public override bool isCreatable()
@@ -52,19 +54,19 @@ namespace telrara.Executors
 
             switch (query.OperationCode)
             {
-                case OperationCodes.SAVE_PROJECT:
+                case (int)QueryCode.SAVE_PROJECT:
                     saveProject(query);
                     break;
 
-                case OperationCodes.SAVEAS_PROJECT:
+                case (int)QueryCode.SAVE_AS_PROJECT:
                     saveAsProject(query);
                     break;
 
-                case OperationCodes.OPEN_PROJECT:
+                case (int)QueryCode.OPEN_PROJECT:
                     openProject(query);
                     break;
 
-                case OperationCodes.CHECK_MODEL_CHANGES_SAVED:
+                case (int)QueryCode.CHECK_MODEL_CHANGES_SAVED:
                     checkModelChangesSaved(query);
                     break;
             }
@@ -182,7 +184,7 @@ namespace telrara.Executors
         {
             Action<string, bool> action = saveProjectAction;
 
-            MessageBus.sendQuery(OperationCodes.BEGIN_LONG_OPERATION_PROCESSING);
+            MessageBus.sendQuery((int)QueryCode.SET_LONG_OPERATION_START);
             // The callback runs on a thread-pool thread once saveProjectAction finishes, including
             // when it returned early because another save held the lock.
             action.BeginInvoke(fileName, IsAutoSaveProject, onSaveCallback, null);
@@ -190,27 +192,27 @@ namespace telrara.Executors
 
         private void onSaveCallback(IAsyncResult result)
         {
-            MessageBus.sendQuery(OperationCodes.END_LONG_OPERATION_PROCESSING);
+            MessageBus.sendQuery((int)QueryCode.SET_LONG_OPERATION_END);
             // Reads PROJECT_FILE_NAME, which saveProjectAction sets only for non-autosave saves.
             // An autosave therefore re-promotes the current project, never the backup path.
             updateLastFileList();
 
-            MessageBus.sendMessage(MessageCodes.UPDATE_VIEWS, null);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
 
-            MessageBus.sendMessage(MessageCodes.SAVED_PROJECT, null);
+            MessageBus.sendMessage((int)MessageCode.PROJECT_SAVE_FINISHED, null);
         }
 
         private void openProject(string fileName)
         {
             // The current project is closed and the undo history cleared before loading starts, so
             // a failed load leaves an empty model rather than the previous one.
-            MessageBus.sendQuery(OperationCodes.CLOSE_PROJECT);
-            MessageBus.sendQuery(OperationCodes.RESET_UNDO_REDO_STACK);
-            MessageBus.sendMessage(MessageCodes.UPDATE_VIEWS, null);
+            MessageBus.sendQuery((int)QueryCode.CLEAR_MODEL);
+            MessageBus.sendQuery((int)QueryCode.RESET_UNDO_REDO_STACK);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
 
             Action<string> action = openProjectAction;
 
-            MessageBus.sendQuery(OperationCodes.BEGIN_LONG_OPERATION_PROCESSING);
+            MessageBus.sendQuery((int)QueryCode.SET_LONG_OPERATION_START);
             // Set alongside the long-operation query, probably so other components can check it
             // through ParameterBus. onOpenCallback clears it again.
             ParameterBus.setParameter(ParameterNames.IS_LONG_OPERATION_PROCESSING, true);
@@ -219,16 +221,16 @@ namespace telrara.Executors
 
         private void onOpenCallback(IAsyncResult result)
         {
-            MessageBus.sendQuery(OperationCodes.END_LONG_OPERATION_PROCESSING);
+            MessageBus.sendQuery((int)QueryCode.SET_LONG_OPERATION_END);
             ParameterBus.setParameter(ParameterNames.IS_LONG_OPERATION_PROCESSING, false);
 
             updateLastFileList();
 
-            MessageBus.sendMessage(MessageCodes.OPENED_PROJECT, null);
-            MessageBus.sendMessage(MessageCodes.UPDATE_VIEWS, null);
+            MessageBus.sendMessage((int)MessageCode.PROJECT_OPEN_FINISHED, null);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
             // Runs only after OPENED_PROJECT and the view refresh, so it works on the fully loaded
             // model.
-            MessageBus.sendQuery(OperationCodes.COMPUTE_CONNECTED);
+            MessageBus.sendQuery((int)QueryCode.COMPUTE_CONNECTED);
             GC.Collect();
         }
 
@@ -332,7 +334,7 @@ namespace telrara.Executors
                     }
                     File.Delete(tempObjectsFileName);
 
-                    CQuery getDataQuery = new CQuery(OperationCodes.GET_DATA_FROM_DATAREADERS);
+                    CQuery getDataQuery = new CQuery((int)QueryCode.GET_ALL_DATA);
                     MessageBus.sendQuery(getDataQuery);
                     // The dataset comes from whichever data readers answer
                     // GET_DATA_FROM_DATAREADERS. This method serializes whatever dictionary is
@@ -464,9 +466,8 @@ namespace telrara.Executors
                     {
                         FileInfo fi = new FileInfo(fileName);
                         // Strips the extension from the name, for example "plant.xml" gives
-                        // "plant". IndexOf finds the first occurrence, so an extension text
-                        // repeated earlier in the name cuts the name there.
-                        string modelName = fi.Name.Substring(0, fi.Name.IndexOf(fi.Extension));
+                        // "plant".
+                        string modelName = Path.GetFileNameWithoutExtension(fi.Name);
 
                         ParameterBus.setParameter(ParameterNames.PROJECT_FILE_NAME, fileName);
                         ParameterBus.setParameter(ParameterNames.PROJECT_NAME, modelName);
@@ -551,7 +552,7 @@ namespace telrara.Executors
                 {
                     ParameterBus.setParameter(ParameterNames.IS_MODEL_CHANGED, false);
                     updateProgress("LoadingProject", 100);
-                    MessageBox.Show("ProgramVersionError");
+                    MessageBox.Show(Resources.ProgramVersionError);
                     return;
                 }
 
@@ -566,13 +567,14 @@ namespace telrara.Executors
                     objectListSerializer.deserialize(stream, onLoadObjectsProgress);
                 }
 
-                MessageBus.sendQuery(OperationCodes.INITIALIZE_MODEL_OBJECTS);
+                MessageBus.sendQuery((int)QueryCode.RESTORE_POINTERS);
+                MessageBus.sendQuery((int)QueryCode.EXECUTE_AFTER_LOAD);
 
                 ParameterBus.setParameter(ParameterNames.PROJECT_FILE_NAME, fileName);
                 // Unlike after a save, the project name here is set to the full file path.
                 ParameterBus.setParameter(ParameterNames.PROJECT_NAME, fileName);
 
-                MessageBus.sendQuery(OperationCodes.SETUP_UNDO_COMMAND);
+                MessageBus.sendQuery((int)QueryCode.SETUP_UNDO_COMMAND);
 
                 Dictionary<string, List<IDataRecord>> dataset = new Dictionary<string, List<IDataRecord>>();
                 using (ZipPackage archive = (ZipPackage)Package.Open(fileName, FileMode.Open, FileAccess.Read))
@@ -609,7 +611,7 @@ namespace telrara.Executors
                     }
                 }
 
-                CQuery loadDataQuery = new CQuery(OperationCodes.SET_DATA_TO_DATAREADERS);
+                CQuery loadDataQuery = new CQuery((int)QueryCode.SET_ALL_DATA);
                 loadDataQuery.setParameter(ParameterNames.DATA, dataset);
                 MessageBus.sendQuery(loadDataQuery);
 
@@ -650,7 +652,7 @@ namespace telrara.Executors
 
                 if (dr == MessageBoxResult.Yes)
                 {
-                    CQuery saveProjectQuery = new CQuery(OperationCodes.SAVE_PROJECT);
+                    CQuery saveProjectQuery = new CQuery((int)QueryCode.SAVE_PROJECT);
                     MessageBus.sendQuery(saveProjectQuery);
                     isOperationCancelled = saveProjectQuery.getParameter<bool>(ParameterNames.IS_OPERATION_CANCELLED, false);
                     // The save runs in the background, so the caller is told to wait for
@@ -710,7 +712,7 @@ namespace telrara.Executors
                 progressInfo.Timeout = 0;
             }
 
-            MessageBus.sendMessage(MessageCodes.SHOW_PROGRESSINFO, progressInfo);
+            MessageBus.sendMessage((int)MessageCode.SHOW_PROGRESS, progressInfo);
         }
 
         private Dictionary<string, string> getProjectInfo()

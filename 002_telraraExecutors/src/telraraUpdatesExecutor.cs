@@ -98,10 +98,10 @@ namespace telrara.Executors
             dialog.ShowDialog();
 
             UpdatesDialog.UpdatesDialogResult result = dialog.getDialogResult();
-            if (result == UpdatesDialog.UpdatesDialogResult.CancelDownload)
+            if (result == UpdatesDialog.UpdatesDialogResult.REPEAT_LATER)
                 return;
 
-            if (result == UpdatesDialog.UpdatesDialogResult.SkipUpdate)
+            if (result == UpdatesDialog.UpdatesDialogResult.SKIP_VERSION)
             {
                 Buses.ConfigBus.setParameter("SkipUpdatesVersion", serverProgramName);
                 return;

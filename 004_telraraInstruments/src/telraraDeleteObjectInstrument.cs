@@ -1,6 +1,7 @@
 using telrara.Buses;
 using telrara.Executors;
 using telrara.Objects;
+using telrara.Info;
 
 namespace telrara.Instruments
 {
@@ -41,13 +42,13 @@ namespace telrara.Instruments
                 return;
             }
 
-            CQuery query = new CQuery(CQuery.eQuery.DeleteObject);
+            CQuery query = new CQuery((int)QueryCode.DELETE_OBJECT);
             query.setParameter("Object", current_object);
             query.setParameter("IsShowQueryDialog", true);
             query.setParameter("IsChangeCursorAfterDeleting", true);
             MessageBus.sendQuery(query);
             // ProjectChanged is sent even if the user declines in the confirmation dialog.
-            MessageBus.sendMessage(MessageBus.eMessage.ProjectChanged);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using telrara.Buses;
 using telrara.Executors;
+using telrara.Info;
 
 namespace telrara.Instruments
 {
@@ -19,7 +20,7 @@ namespace telrara.Instruments
             setToolTip("New");
             setHotKeyToolTip("Ctrl+N");
 
-            MessageBus.subscribeToMessage(MessageBus.eMessage.ProjectSaveFinished, onProjectSaveFinished);
+            MessageBus.subscribeToMessage((int)MessageCode.PROJECT_SAVE_FINISHED, onProjectSaveFinished);
         }
 
         public override bool isCreatable()
@@ -31,7 +32,7 @@ namespace telrara.Instruments
         {
             base.select();
 
-            CQuery saveQuery = new CQuery(CQuery.eQuery.IsAsyncProjectOperationsRunning);
+            CQuery saveQuery = new CQuery((int)QueryCode.CHECK_MODEL_CHANGES_SAVED);
             MessageBus.sendQuery(saveQuery);
             if (saveQuery.getParameter<bool>("IsOperationCancelled", false) == true)
             {
@@ -46,8 +47,8 @@ namespace telrara.Instruments
                 return;
             }
 
-            MessageBus.sendQuery(CQuery.eQuery.NewProject);
-            MessageBus.sendMessage(MessageBus.eMessage.ProjectChanged);
+            MessageBus.sendQuery((int)QueryCode.NEW_PROJECT);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
         }
 
         /// <summary>
@@ -59,7 +60,7 @@ namespace telrara.Instruments
             if (_isSelectAfterProjectSave)
             {
                 _isSelectAfterProjectSave = false;
-                MessageBus.sendQueryInMainThread(new CQuery(CQuery.eQuery.NewProject));
+                MessageBus.sendQueryInMainThread(new CQuery((int)QueryCode.NEW_PROJECT));
             }
         }
 

@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using telrara.Properties;
+using telrara.Info;
 
 namespace telrara.Instruments
 {
@@ -30,8 +31,8 @@ namespace telrara.Instruments
             addComponentName("mnuLastFile7");
             addComponentName("sprLastFilesSeparator");
             // The recent list changes after both open and save, so both rebuild the menu.
-            MessageBus.subscribeToMessage(MessageBus.eMessage.ProjectOpenFinished, onProjectOpenFinished);
-            MessageBus.subscribeToMessage(MessageBus.eMessage.ProjectSaveFinished, onProjectSaveFinished);
+            MessageBus.subscribeToMessage((int)MessageCode.PROJECT_OPEN_FINISHED, onProjectOpenFinished);
+            MessageBus.subscribeToMessage((int)MessageCode.PROJECT_SAVE_FINISHED, onProjectSaveFinished);
         }
 
         private void onProjectOpenFinished(object arg)
@@ -49,7 +50,7 @@ namespace telrara.Instruments
             {
                 _isOpenAfterProjectSave = false;
 
-                CQuery query = new CQuery(CQuery.eQuery.OpenProject);
+                CQuery query = new CQuery((int)QueryCode.OPEN_PROJECT);
                 query.setParameter("FileName", _AfterProjectSave_OpenFileName);
                 // Save completion may arrive off the UI thread, so the open is sent through the
                 // main thread.
@@ -103,7 +104,7 @@ namespace telrara.Instruments
                 return;
             }
 
-            CQuery saveQuery = new CQuery(CQuery.eQuery.IsAsyncProjectOperationsRunning);
+            CQuery saveQuery = new CQuery((int)QueryCode.CHECK_MODEL_CHANGES_SAVED);
             MessageBus.sendQuery(saveQuery);
             // Cancelled means the user declined to proceed, so nothing is opened and nothing is
             // deferred.
@@ -121,7 +122,7 @@ namespace telrara.Instruments
                 return;
             }
 
-            CQuery query = new CQuery(CQuery.eQuery.OpenProject);
+            CQuery query = new CQuery((int)QueryCode.OPEN_PROJECT);
             query.setParameter("FileName", fileName);
             MessageBus.sendQuery(query);
         }

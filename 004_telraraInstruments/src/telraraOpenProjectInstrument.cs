@@ -1,5 +1,6 @@
 using telrara.Buses;
 using telrara.Executors;
+using telrara.Info;
 
 namespace telrara.Instruments
 {
@@ -19,7 +20,7 @@ namespace telrara.Instruments
             setToolTip("Open");
             setHotKeyToolTip("Ctrl+O");
 
-            MessageBus.subscribeToMessage(MessageBus.eMessage.ProjectSaveFinished, onProjectSaveFinished);
+            MessageBus.subscribeToMessage((int)MessageCode.PROJECT_SAVE_FINISHED, onProjectSaveFinished);
         }
 
         public override bool isCreatable()
@@ -31,7 +32,7 @@ namespace telrara.Instruments
         {
             base.select();
 
-            CQuery saveQuery = new CQuery(CQuery.eQuery.IsAsyncProjectOperationsRunning);
+            CQuery saveQuery = new CQuery((int)QueryCode.CHECK_MODEL_CHANGES_SAVED);
             MessageBus.sendQuery(saveQuery);
             if (saveQuery.getParameter<bool>("IsOperationCancelled", false) == true)
             {
@@ -45,7 +46,7 @@ namespace telrara.Instruments
                 return;
             }
 
-            MessageBus.sendQuery(new CQuery(CQuery.eQuery.OpenProject));
+            MessageBus.sendQuery(new CQuery((int)QueryCode.OPEN_PROJECT));
         }
 
         /// <summary>
@@ -57,7 +58,7 @@ namespace telrara.Instruments
             if (_isOpenAfterProjectSave)
             {
                 _isOpenAfterProjectSave = false;
-                MessageBus.sendQueryInMainThread(new CQuery(CQuery.eQuery.OpenProject));
+                MessageBus.sendQueryInMainThread(new CQuery((int)QueryCode.OPEN_PROJECT));
             }
         }
 

@@ -1,5 +1,6 @@
 using telrara.Buses;
 using telrara.Executors;
+using telrara.Info;
 
 namespace telrara.Instruments
 {
@@ -27,9 +28,9 @@ namespace telrara.Instruments
         {
             base.select();
 
-            MessageBus.sendQuery(new CQuery(CQuery.eQuery.SaveProjectAs));
+            MessageBus.sendQuery(new CQuery((int)QueryCode.SAVE_AS_PROJECT));
             // Sent unconditionally, whether or not the save-as dialog was completed.
-            MessageBus.sendMessage(MessageBus.eMessage.ProjectChanged);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
         }
     }
 }

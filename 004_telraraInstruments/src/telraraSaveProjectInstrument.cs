@@ -1,5 +1,6 @@
 using telrara.Buses;
 using telrara.Executors;
+using telrara.Info;
 
 namespace telrara.Instruments
 {
@@ -28,10 +29,10 @@ namespace telrara.Instruments
         {
             base.select();
 
-            MessageBus.sendQuery(new CQuery(CQuery.eQuery.SaveProject));
+            MessageBus.sendQuery(new CQuery((int)QueryCode.SAVE_PROJECT));
             // Sent right after the query returns, which may be before an asynchronous save has
             // finished.
-            MessageBus.sendMessage(MessageBus.eMessage.ProjectChanged);
+            MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
         }
     }
 }

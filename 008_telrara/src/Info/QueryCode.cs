@@ -35,6 +35,11 @@ namespace telrara.Info
 		SET_LONG_OPERATION_START,
 		SET_LONG_OPERATION_END,
 		CHECK_UPDATES,
-		CREATE_OBJECT_TREE_CONTEXT_MENU
+		CREATE_OBJECT_TREE_CONTEXT_MENU,
+		// Sent after new and open, claimed by no executor: the program has no undo and nothing
+		// connected to compute, so these queries are logged and dropped.
+		RESET_UNDO_REDO_STACK,
+		SETUP_UNDO_COMMAND,
+		COMPUTE_CONNECTED
 	}
 }
