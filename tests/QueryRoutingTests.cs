@@ -7,56 +7,61 @@ using telrara.Executors;
 using telrara.Info;
 using Xunit;
 
-namespace FireDistance.Tests
+/// <summary>
+/// Queries sent on the bus reach the executor modules that CQueryController finds in the
+/// program's output folder, as the start registers it.
+/// </summary>
+public class QueryRoutingTests
 {
-    /// <summary>
-    /// Queries sent on the bus reach the executor modules that CQueryController finds in the
-    /// program's output folder, as the start registers it.
-    /// </summary>
-    public class QueryRoutingTests
+    static readonly Lazy<CQueryController> Controller = new Lazy<CQueryController>(() =>
     {
-        static readonly Lazy<CQueryController> Controller = new Lazy<CQueryController>(() =>
-        {
-            // The tests build into tests/bin/<config>/, the program into bin/<config>/ at the root.
-            string testDir = Path.GetDirectoryName(new Uri(typeof(QueryRoutingTests).Assembly.CodeBase).LocalPath);
-            string programDir = Path.GetFullPath(Path.Combine(testDir, "..", "..", "..", "bin", Path.GetFileName(testDir)));
-            CQueryController.addModuleFolder(programDir);
-            ParameterBus.setParameter("Model", null);
-            var controller = new CQueryController();
-            controller.initialize();
-            return controller;
-        });
+        // The tests build into tests/bin/<config>/, the program into bin/<config>/ at the root.
+        string testDir = Path.GetDirectoryName(new Uri(typeof(QueryRoutingTests).Assembly.CodeBase).LocalPath);
+        string programDir = Path.GetFullPath(Path.Combine(testDir, "..", "..", "..", "bin", Path.GetFileName(testDir)));
+        ParameterBus.setParameter("Model", null);
+        var controller = new ProgramFolderController(programDir);
+        controller.initialize();
+        return controller;
+    });
 
-        [Fact]
-        public void DataRecordsGoThroughTheDataExecutor()
-        {
-            _ = Controller.Value;
-            MessageBus.sendQuery((int)QueryCode.REMOVE_ALL_RECORDS);
-            var record = new CDataRecord { SourceID = "window", ParameterName = "q", RelativeTime = 2, Value = 12.5 };
-            MessageBus.sendQuery((int)QueryCode.ADD_DATA_RECORD, "DataRecord", record);
+    /// <summary>
+    /// addModuleFolder resolves "exepath" from the entry assembly, which a test run lacks, so
+    /// the folder goes straight into the controller's folder list.
+    /// </summary>
+    class ProgramFolderController : CQueryController
+    {
+        public ProgramFolderController(string folder) { _moduleFolders.Add(folder); }
+    }
 
-            var get = new CQuery((int)QueryCode.GET_ALL_DATA);
-            MessageBus.sendQuery(get);
-            var data = get.getParameter<Dictionary<string, List<IDataRecord>>>("Data");
-            Assert.Same(record, Assert.Single(data["default"]));
+    [Fact]
+    public void DataRecordsGoThroughTheDataExecutor()
+    {
+        _ = Controller.Value;
+        MessageBus.sendQuery((int)QueryCode.REMOVE_ALL_RECORDS);
+        var record = new CDataRecord { SourceID = "window", ParameterName = "q", RelativeTime = 2, Value = 12.5 };
+        MessageBus.sendQuery((int)QueryCode.ADD_DATA_RECORD, "DataRecord", record);
 
-            var other = new CDataRecord { SourceID = "wall", Value = 3 };
-            var set = new CQuery((int)QueryCode.SET_ALL_DATA, "Data",
-                new Dictionary<string, List<IDataRecord>> { { "s", new List<IDataRecord> { other } } });
-            MessageBus.sendQuery(set);
+        var get = new CQuery((int)QueryCode.GET_ALL_DATA);
+        MessageBus.sendQuery(get);
+        var data = get.getParameter<Dictionary<string, List<IDataRecord>>>("Data");
+        Assert.Same(record, Assert.Single(data["default"]));
 
-            var records = new CQuery((int)QueryCode.GET_RECORDS, "SectionId", "s");
-            records.setParameter("SourceId", "wall");
-            MessageBus.sendQuery(records);
-            Assert.Same(other, Assert.Single(records.getParameter<List<IDataRecord>>("DataRecords")));
-        }
+        var other = new CDataRecord { SourceID = "wall", Value = 3 };
+        var set = new CQuery((int)QueryCode.SET_ALL_DATA, "Data",
+            new Dictionary<string, List<IDataRecord>> { { "s", new List<IDataRecord> { other } } });
+        MessageBus.sendQuery(set);
 
-        [Fact]
-        public void UnclaimedQueryIsDropped()
-        {
-            _ = Controller.Value;
-            var query = new CQuery((int)QueryCode.COMPUTE_CONNECTED);
-            Assert.Null(Record.Exception(() => MessageBus.sendQuery(query)));
-        }
+        var records = new CQuery((int)QueryCode.GET_RECORDS, "SectionId", "s");
+        records.setParameter("SourceId", "wall");
+        MessageBus.sendQuery(records);
+        Assert.Same(other, Assert.Single(records.getParameter<List<IDataRecord>>("DataRecords")));
+    }
+
+    [Fact]
+    public void UnclaimedQueryIsDropped()
+    {
+        _ = Controller.Value;
+        var query = new CQuery((int)QueryCode.COMPUTE_CONNECTED);
+        Assert.Null(Record.Exception(() => MessageBus.sendQuery(query)));
     }
 }

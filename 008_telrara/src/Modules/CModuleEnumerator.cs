@@ -41,6 +41,22 @@ namespace telrara.Modules
             }
         }
 
+        /// <summary>
+        /// A type whose own field types cannot be loaded (Mono loads them here, where .NET
+        /// reports them in GetTypes) is no module, and the other types of its file still are.
+        /// </summary>
+        private static bool isModuleType(Type type)
+        {
+            try
+            {
+                return !type.IsAbstract && !type.IsInterface && !type.IsGenericType && typeof(T).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+        }
+
         public void scanFile(string fileName, List<T> modules)
         {
             try
@@ -65,7 +81,7 @@ namespace telrara.Modules
                     i++;
                     // Only concrete, non-generic types are taken; each needs a public
                     // parameterless constructor.
-                    if (!type.IsAbstract && !type.IsInterface && !type.IsGenericType && typeof(T).IsAssignableFrom(type))
+                    if (isModuleType(type))
                     {
                         LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, $"Load type {i}: " + type.Name);
                         try
@@ -110,7 +126,7 @@ namespace telrara.Modules
                     foreach (var type in asm2)
                     {
                         i++;
-                        if (!type.IsAbstract && !type.IsInterface && !type.IsGenericType && typeof(T).IsAssignableFrom(type))
+                        if (isModuleType(type))
                         {
                             LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, $"Load type {i}: " + type.Name);
                             try
