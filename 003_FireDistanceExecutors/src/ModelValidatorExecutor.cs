@@ -5,6 +5,7 @@ using telrara.Buses;
 using telrara.Executors;
 using telrara.Model;
 using FireDistance.BaseClasses;
+using FireDistance.Info;
 
 namespace FireDistance.Executors
 {
@@ -21,7 +22,7 @@ namespace FireDistance.Executors
             base.initialize();
 
             // Добавление поддержки команд.
-            addOperationCode((int)OperationCode.ModelCorrect);
+            addOperationCode((int)FireDistanceQueryCode.CHECK_IS_MODEL_CORRECT);
         }
 
         /// <summary>
@@ -41,7 +42,7 @@ namespace FireDistance.Executors
         {
             if (query == null)
                 return;
-            if(query.OperationCode == (int)OperationCode.ModelCorrect)
+            if(query.OperationCode == (int)FireDistanceQueryCode.CHECK_IS_MODEL_CORRECT)
             {
                 if(IsModelCorrect())
 					query.setParameter("IsModelCorrect", true);

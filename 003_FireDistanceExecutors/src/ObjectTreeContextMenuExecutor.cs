@@ -8,6 +8,7 @@ using System.Windows.Media;
 using telrara.Buses;
 using telrara.Executors;
 using telrara.Model;
+using telrara.Info;
 
 namespace FireDistance.Executors;
 
@@ -106,7 +107,7 @@ public class ObjectTreeContextMenuExecutor : CExecutor
 		base.initialize();
 
 		// Добавление поддержки команд.
-		addOperationCode((int)FireDistance.BaseClasses.OperationCode.ObjectTreeContextMenu);
+		addOperationCode((int)QueryCode.CREATE_OBJECT_TREE_CONTEXT_MENU);
 
 		// Limits the copied properties to this list, keeping only those with both a getter and a
 		// setter. Adding a name here adds it to every copied item.
@@ -124,7 +125,7 @@ public class ObjectTreeContextMenuExecutor : CExecutor
 	{
 		if (query == null)
 			return;
-		if (query.OperationCode == (int)FireDistance.BaseClasses.OperationCode.ObjectTreeContextMenu)
+		if (query.OperationCode == (int)QueryCode.CREATE_OBJECT_TREE_CONTEXT_MENU)
 			createObjectTreeContextMenu(query);
 	}
 	#endregion

@@ -13,6 +13,7 @@ using telrara.Info;
 using telrara.Objects;
 using FireDistance.BaseClasses;
 using FireDistance.Controls.Dialogs;
+using FireDistance.Info;
 using FireDistance.Executors.ReportGenerator;
 
 
@@ -37,10 +38,10 @@ public class ReportCreateExecutor : CExecutor
         base.initialize();
 
         // Добавление поддержки команд.
-        addOperationCode((int)BaseClasses.OperationCode.GenerateReport);
-        addOperationCode((int)BaseClasses.OperationCode.GenerateReportPreview);
+        addOperationCode((int)FireDistanceQueryCode.CREATE_REPORT);
+        addOperationCode((int)FireDistanceQueryCode.CREATE_REPORT_PREVIEW);
 
-        MessageBus.subscribeToMessage((int)MessageCode.CancelCurrentOperation, OnCancelCurrentOperation);
+        MessageBus.subscribeToMessage((int)MessageCode.CANCEL_CURRENT_OPERATION, OnCancelCurrentOperation);
     }
 
     /// <summary>
@@ -86,10 +87,10 @@ public class ReportCreateExecutor : CExecutor
 
         switch (query.OperationCode)
         {
-            case (int)BaseClasses.OperationCode.GenerateReport:
+            case (int)FireDistanceQueryCode.CREATE_REPORT:
                 CreateReport(query);
                 break;
-            case (int)BaseClasses.OperationCode.GenerateReportPreview:
+            case (int)FireDistanceQueryCode.CREATE_REPORT_PREVIEW:
                 CreateReportPreview(query);
                 break;
             default:
@@ -157,7 +158,7 @@ public class ReportCreateExecutor : CExecutor
 		// The report only counts as created once the DOCX reaches the chosen path.
 		if (!TryToCopyFile(docxFileName, fileName))
 			return;
-		MessageBus.sendMessage((int)MessageCode.ReportCreated, null);
+		MessageBus.sendMessage((int)FireDistanceMessageCode.REPORT_CREATION_FINISHED, null);
 		TryToOpenFileQueryDialog(telrara.Properties.Resources.OpenReportQuery, fileName);
     }
 
@@ -255,8 +256,8 @@ public class ReportCreateExecutor : CExecutor
     }
 
 	/// <summary>
-	/// Builds an HTML preview of one object. ResultCode is cnRcOpFailed when the LaTeX is empty or
-	/// conversion fails, and cnRcOk otherwise.
+	/// Builds an HTML preview of one object. ResultCode is RESULT_FAILURE when the LaTeX is empty or
+	/// conversion fails, and RESULT_SUCCESS otherwise.
 	/// </summary>
 	private void CreateReportPreview(IQuery query)
 	{
@@ -267,13 +268,13 @@ public class ReportCreateExecutor : CExecutor
 		string latex = CReportGenerator.GenerateReportPreview(repObj);
 		if (string.IsNullOrWhiteSpace(latex))
 		{
-			query.ResultCode = ResultCode.cnRcOpFailed;
+			query.ResultCode = ResultCode.RESULT_FAILURE;
 			return;
 		}
 
 		if (!ConvertToHtml(latex, htmlFileName))
 		{
-			query.ResultCode = ResultCode.cnRcOpFailed;
+			query.ResultCode = ResultCode.RESULT_FAILURE;
 			return;
 		}
 
@@ -284,7 +285,7 @@ public class ReportCreateExecutor : CExecutor
 				File.Delete(latexFileName);
 		}
 		catch (Exception) { }
-		query.ResultCode = ResultCode.cnRcOk;
+		query.ResultCode = ResultCode.RESULT_SUCCESS;
 	}
 
 	/// <summary>

@@ -2,6 +2,8 @@ using telrara.Buses;
 using telrara.Executors;
 using telrara.Helpers;
 using FireDistance.BaseClasses;
+using FireDistance.Info;
+using telrara.Info;
 using System.Linq;
 
 namespace FireDistance.Executors;
@@ -20,7 +22,7 @@ public class UpdateCalculationExecutor : CExecutor
 		base.initialize();
 
 		// Добавление поддержки команд.
-		addOperationCode((int)OperationCode.UpdateCalculation);
+		addOperationCode((int)FireDistanceQueryCode.UPDATE_CALCULATION);
 	}
 
 	/// <summary>
@@ -41,7 +43,7 @@ public class UpdateCalculationExecutor : CExecutor
 		if (query == null)
 			return;
 		CalculateAll();
-		MessageBus.sendMessage((int)MessageCode.TimerModel);
+		MessageBus.sendMessage((int)MessageCode.UPDATE_OBJECT_REPORT, null);
 	}
 
 	private void CalculateAll()

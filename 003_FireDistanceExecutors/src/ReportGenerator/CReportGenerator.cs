@@ -3,7 +3,7 @@ using telrara.Model;
 using telrara.Objects;
 using FireDistance.BaseClasses;
 using FireDistance.Controls.Dialogs;
-using FireDistance.Executors.ReportGenerator.LaTeX;
+using LaTeX;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
