@@ -18,8 +18,11 @@ public class QueryRoutingTests
         // The tests build into tests/bin/<config>/, the program into bin/<config>/ at the root.
         string testDir = Path.GetDirectoryName(new Uri(typeof(QueryRoutingTests).Assembly.CodeBase).LocalPath);
         string programDir = Path.GetFullPath(Path.Combine(testDir, "..", "..", "..", "bin", Path.GetFileName(testDir)));
+        // Only the framework's executors: FireDistance's own need WPF at initialize, which Mono lacks.
+        string moduleDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "telraraModules")).FullName;
+        File.Copy(Path.Combine(programDir, "telraraBaseExecutors.dll"), Path.Combine(moduleDir, "telraraBaseExecutors.dll"), true);
         ParameterBus.setParameter("Model", null);
-        var controller = new ProgramFolderController(programDir);
+        var controller = new ProgramFolderController(moduleDir);
         controller.initialize();
         return controller;
     });
