@@ -182,13 +182,13 @@ namespace FireDistance.Objects
                 isAffectsTheResult = true,
                 OnChangedByUser = _ =>
                 {
-                    // The user Qcr field exists only when UserMaterial is selected. Property
+                    // The user Qcr field exists only when UserDefined is selected. Property
                     // conditions are refreshed only when that selection flips the field's
                     // visibility.
                     var p = getProperty(nameof(UserMaterialQcr));
                     if (p != null)
                     {
-                        var b = _WallMaterials.ContainsValue(Material.UserMaterial);
+                        var b = _WallMaterials.ContainsValue(Material.UserDefined);
                         if ((p.IsVisible && !b) || (!p.IsVisible && b))
                             UpdatePropertiesCondition();
                     }
@@ -245,8 +245,8 @@ namespace FireDistance.Objects
                 isAffectsTheResult = true,
                 Items =
                 {
-                    { WindowsWidthCalcMethodExtentions.ToLocalizedString(WindowsWidthCalcMethod.ManualEntry),   (int)WindowsWidthCalcMethod.ManualEntry   },
-                    { WindowsWidthCalcMethodExtentions.ToLocalizedString(WindowsWidthCalcMethod.MultiOneWidth), (int)WindowsWidthCalcMethod.MultiOneWidth },
+                    { WindowsWidthCalcMethodExtentions.ToLocalizedString(WindowsWidthCalcMethod.Manual),   (int)WindowsWidthCalcMethod.Manual   },
+                    { WindowsWidthCalcMethodExtentions.ToLocalizedString(WindowsWidthCalcMethod.ByWindowsCount), (int)WindowsWidthCalcMethod.ByWindowsCount },
                 },
                 OnChange = _ => UpdatePropertiesCondition(),
             });
@@ -365,13 +365,13 @@ namespace FireDistance.Objects
         protected KeyValuePair<string, int> _ConstructionClass = new KeyValuePair<string, int>(ConstructionClassExtentions.ToLocalizedString(ConstructionClass.C0), 0);
         protected Dictionary<string, object> _WallMaterials = new Dictionary<string, object>
         {
-            { MaterialExtentions.ToLocalizedString(Material.NonCombustible), Material.NonCombustible },
+            { MaterialExtentions.ToLocalizedString(Material.BehindWindow), Material.BehindWindow },
         };
         protected double _UserMaterialQcr = 8;
         protected bool _IsHaveInterfloorGap = true;
         protected double _Height = 6;
         protected double _WallWidth = 10;
-        protected KeyValuePair<string, int> _WindowsWidthCalcMethod = new KeyValuePair<string, int>(WindowsWidthCalcMethodExtentions.ToLocalizedString(WindowsWidthCalcMethod.MultiOneWidth), (int)WindowsWidthCalcMethod.MultiOneWidth);
+        protected KeyValuePair<string, int> _WindowsWidthCalcMethod = new KeyValuePair<string, int>(WindowsWidthCalcMethodExtentions.ToLocalizedString(WindowsWidthCalcMethod.ByWindowsCount), (int)WindowsWidthCalcMethod.ByWindowsCount);
         protected double _WindowsWidth = 6.5;
         protected int _WindowsCount = 5;
         protected double _OneWindowWidth = 1.3;
@@ -410,8 +410,8 @@ namespace FireDistance.Objects
             {
                 case FireProtectionSystem.None:
                     return 1;
-                case FireProtectionSystem.WaterFencing:
-                case FireProtectionSystem.FireScreens:
+                case FireProtectionSystem.Watering:
+                case FireProtectionSystem.Shield:
                     return _AttenuationCoefficient;
                 default:
                     throw new ArgumentException();
@@ -467,7 +467,7 @@ namespace FireDistance.Objects
                 default:
                     throw new ArgumentException();
             }
-            getProperty(nameof(UserMaterialQcr)).IsVisible = _WallMaterials.ContainsValue(Material.UserMaterial);
+            getProperty(nameof(UserMaterialQcr)).IsVisible = _WallMaterials.ContainsValue(Material.UserDefined);
             // Window height matters only in the C0/C1 case where flame height is twice the window
             // height.
             getProperty(nameof(WindowsHeight)).IsVisible = (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1) && !IsHaveWallsG2G4 && IsHaveInterfloorGap;
@@ -476,9 +476,9 @@ namespace FireDistance.Objects
             getProperty(nameof(WindowsLowLevel)).IsVisible = (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1) && (IsHaveWallsG2G4 || !IsHaveInterfloorGap);
             var isC2C3 = ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3;
             getProperty(nameof(WindowsWidthCalcMethod)).IsVisible = !isC2C3;
-            getProperty(nameof(WindowsWidth)).IsVisible = !isC2C3 && WindowsWidthCalcMethod == WindowsWidthCalcMethod.ManualEntry;
-            getProperty(nameof(OneWindowWidth)).IsVisible = !isC2C3 && WindowsWidthCalcMethod == WindowsWidthCalcMethod.MultiOneWidth;
-            getProperty(nameof(WindowsCount)).IsVisible = !isC2C3 && WindowsWidthCalcMethod == WindowsWidthCalcMethod.MultiOneWidth;
+            getProperty(nameof(WindowsWidth)).IsVisible = !isC2C3 && WindowsWidthCalcMethod == WindowsWidthCalcMethod.Manual;
+            getProperty(nameof(OneWindowWidth)).IsVisible = !isC2C3 && WindowsWidthCalcMethod == WindowsWidthCalcMethod.ByWindowsCount;
+            getProperty(nameof(WindowsCount)).IsVisible = !isC2C3 && WindowsWidthCalcMethod == WindowsWidthCalcMethod.ByWindowsCount;
             getProperty(nameof(WallWidth)).IsVisible = isC2C3;
             if (IsNoFire)
             {
@@ -487,7 +487,7 @@ namespace FireDistance.Objects
                 getProperty(nameof(WindowsHeight)).IsVisible = getProperty(nameof(WindowsLowLevel)).IsVisible = getProperty(nameof(OneWindowWidth)).IsVisible = false;
             }
             getProperty(nameof(AttenuationCoefficient)).IsVisible = FireProtectionSystem != FireProtectionSystem.None;
-            if (FireProtectionSystem == FireProtectionSystem.WaterFencing)
+            if (FireProtectionSystem == FireProtectionSystem.Watering)
             {
                 // With a water curtain the coefficient is fixed at 0.75 and locked. Any value the
                 // user entered earlier is overwritten.
@@ -615,7 +615,7 @@ namespace FireDistance.Objects
         /// C2/C3 always have a fire scenario because they use the full wall.
         /// </summary>
         protected bool IsNoFire => (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1)
-           && ((WindowsWidthCalcMethod == WindowsWidthCalcMethod.MultiOneWidth && WindowsCount == 0) || (WindowsWidthCalcMethod == WindowsWidthCalcMethod.ManualEntry && WindowsWidth == 0));
+           && ((WindowsWidthCalcMethod == WindowsWidthCalcMethod.ByWindowsCount && WindowsCount == 0) || (WindowsWidthCalcMethod == WindowsWidthCalcMethod.Manual && WindowsWidth == 0));
         #endregion
 
         /// <summary>
@@ -678,7 +678,7 @@ namespace FireDistance.Objects
                     if (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1)
                     {
                         _latex.AddParagraph("Длина поверхности пламени для зданий, сооружений I-IV степеней огнестойкости, класса конструктивной пожарной опасности С0 и С1 принимается равной сумме горизонтальных размеров окон в помещениях пожара (без учета простенков между окнами):");
-                        if (WindowsWidthCalcMethod == WindowsWidthCalcMethod.MultiOneWidth)
+                        if (WindowsWidthCalcMethod == WindowsWidthCalcMethod.ByWindowsCount)
                         {
                             // With the defaults, 5 × 1.3 = 6.5 m, so w = 3.25.
                             _FlameWidth = WindowsCount * OneWindowWidth;
@@ -708,9 +708,9 @@ namespace FireDistance.Objects
                     CCommonFunctions.StrF(w, out string _width_value, out string _width_string);
 
                     _latex.AddParagraph("Зависимость теплового потока от расстояния представлена отношением:");
-                    // The second arctan in this symbolic formula prints the numeric h value where
-                    // h_1 would be expected.
-                    _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{w_1}}{{\\sqrt{{w_1^2 + r^2}}}} \\arctan \\frac{{h_1}}{{\\sqrt{{w_1^2 + r^2}}}} + \\frac{{h_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\arctan \\frac{{w_1}}{{\\sqrt{{{_height_value}^2 + r^2}}}} \\right) \\right],");
+                    // The generic formula is written with symbols only; the next equation repeats
+                    // it with the numbers substituted.
+                    _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{w_1}}{{\\sqrt{{w_1^2 + r^2}}}} \\arctan \\frac{{h_1}}{{\\sqrt{{w_1^2 + r^2}}}} + \\frac{{h_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\arctan \\frac{{w_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\right) \\right],");
                     _latex.AddParagraph($"где $h_1 = h_{{пл.}} / 2 = {_height_raw} / 2 = {_height_string}$; $w_1 = w_{{пл.}} / 2 = {_flame_raw} / 2 = {_width_string}$ (рис.~А.3.2~СП~4):");
                     _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{{_width_value}}}{{\\sqrt{{{_width_value}^2 + r^2}}}} \\arctan \\frac{{{_height_value}}}{{\\sqrt{{{_width_value}^2 + r^2}}}} + \\frac{{{_height_value}}}{{\\sqrt{{{_height_value}^2 + r^2}}}} \\arctan \\frac{{{_width_value}}}{{\\sqrt{{{_height_value}^2 + r^2}}}} \\right) \\right].");
                     _latex.AddParagraph("Результаты расчета теплового потока представлены ниже.");
@@ -749,11 +749,11 @@ namespace FireDistance.Objects
                 _latex.AddEquation($"q_{{доп.1}} = 0{{,}}8 \\cdot q_{{крит.}} = {qcorr}.");
                 var thisCoef = GetActualAttenuationCoefficient();
                 var k1 = (this as CObject).Str(nameof(AttenuationCoefficient));
-                if (FireProtectionSystem == FireProtectionSystem.WaterFencing)
+                if (FireProtectionSystem == FireProtectionSystem.Watering)
                 {
                     _latex.AddParagraph($"Здание «{base.Name.ToLatexValidString()}» оборудовано водяной завесой в соответствии с СП~5.13130. Коэффициент ослабления падающего теплового потока принимается равным ${k1}$.");
                 }
-                else if (FireProtectionSystem == FireProtectionSystem.FireScreens)
+                else if (FireProtectionSystem == FireProtectionSystem.Shield)
                 {
                     _latex.AddParagraph($"Здание «{base.Name.ToLatexValidString()}» оборудовано противопожарными экранами (шторами). Коэффициент ослабления падающего теплового потока принимается равным ${k1}$.");
                 }
@@ -777,11 +777,11 @@ namespace FireDistance.Objects
                         _latex.AddEquation($"q_{{доп.2}} = 0{{,}}8 \\cdot q_{{крит.}} = {nqcorr_s}.");
                         var neighbourCoef = neighbour.GetActualAttenuationCoefficient();
                         var k2 = (neighbour as CObject).Str(nameof(AttenuationCoefficient));
-                        if (neighbour.FireProtectionSystem == FireProtectionSystem.WaterFencing)
+                        if (neighbour.FireProtectionSystem == FireProtectionSystem.Watering)
                         {
                             _latex.AddParagraph($"Здание «{neighbour.Name.ToLatexValidString()}» оборудовано водяной завесой в соответствии с СП~5.13130. Коэффициент ослабления падающего теплового потока принимается равным ${k2}$.");
                         }
-                        else if (neighbour.FireProtectionSystem == FireProtectionSystem.FireScreens)
+                        else if (neighbour.FireProtectionSystem == FireProtectionSystem.Shield)
                         {
                             _latex.AddParagraph($"Здание «{neighbour.Name.ToLatexValidString()}» оборудовано противопожарными экранами (шторами). Коэффициент ослабления падающего теплового потока принимается равным ${k2}$.");
                         }
@@ -855,10 +855,10 @@ namespace FireDistance.Objects
                     t.AddRow("Облучаемый объект", "Минимальное допустимое расстояние,~м", "Фактическое расстояние,~м", "Вывод");
                     foreach (var item in neighbours)
                     {
-                        // This must match minDist above for the summary to agree with it. Here it
-                        // is the larger of the two stored distances, without the normative limits
-                        // that the pair section applies.
-                        var minDist = Math.Max(DangerouslessDistance[item], item.DangerouslessDistance[this]);
+                        // This matches minDist above, so the summary agrees with the pair section:
+                        // the larger of the two stored distances, each raised to its normative
+                        // limit.
+                        var minDist = Math.Max(Math.Max(DangerouslessDistance[item], NormativeDistanceLimit), Math.Max(item.DangerouslessDistance[this], item.NormativeDistanceLimit));
                         var isActDist = minDist <= item.ActualDistance;
                         IsGood &= isActDist;
                         string conclusion = isActDist ? "соответствует" : "не соответствует";

@@ -85,9 +85,9 @@ namespace FireDistance.Objects
             // Building.
             if (this._parent is Building building)
             {
-                // The wall length input matters only for classes IV and V, where flame width
+                // The wall length input matters only for classes C2 and C3, where flame width
                 // equals the wall length.
-                var conditionForWallWidth = ConstructionClass == ConstructionClass.IV || ConstructionClass == ConstructionClass.V;
+                var conditionForWallWidth = ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3;
 
                 var propWallWith = getProperty("WallWidth");
 
@@ -125,7 +125,7 @@ namespace FireDistance.Objects
             
             string heightLatex, heightMeter;
 
-            if (ConstructionClass == ConstructionClass.I || ConstructionClass == ConstructionClass.II)
+            if (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1)
             {
                 if (IsHaveWallsG2G4 || !IsHaveInterfloorGap)
                 {
@@ -155,7 +155,7 @@ namespace FireDistance.Objects
                     _latex.AddEquation($"h_{{пл.}} = {this.Str(nameof(WindowsHeight))} \\cdot 2 = {heightMeter}.");
                 }
             }
-            else if(ConstructionClass == ConstructionClass.IV || ConstructionClass == ConstructionClass.V)
+            else if(ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3)
             {
                 _latex.AddParagraph($"Для зданий и сооружений IV степени огнестойкости класса С2-С3 и V степени огнестойкости высота принимается равной высоте здания до верха покрытия или конька крыши (но не более 10~м).");
                 _latex.AddParagraph($"Высота здания: $h_{{зд.}} = {this.StrF(nameof(Height))}$.");
@@ -167,7 +167,7 @@ namespace FireDistance.Objects
             }
             else
             {
-                // Only classes I, II, IV and V are handled; any other class aborts the
+                // Only classes C0, C1, C2 and C3 are handled; any other class aborts the
                 // calculation.
                 throw new ArgumentException();
             }
@@ -177,11 +177,11 @@ namespace FireDistance.Objects
             h.StrF(out string heightHalfLatex, out string heightHalfMeter);
 
             string widthLatex, widthMeter;
-            if (ConstructionClass == ConstructionClass.I || ConstructionClass == ConstructionClass.II)
+            if (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1)
             {
                 _latex.AddParagraph($"Длина поверхности пламени для зданий, сооружений I-IV степеней огнестойкости, класса конструктивной пожарной опасности С0 и С1 принимается равной сумме горизонтальных размеров окон в помещениях пожара (без учета простенков между окнами):");
 
-                if (WindowsWidthCalcMethod == WindowsWidthCalcMethod.Width)
+                if (WindowsWidthCalcMethod == WindowsWidthCalcMethod.ByWindowsCount)
                 {
                     // Example: 4 windows of 1.2 m give a 4.8 m flame width; gaps between windows
                     // are not counted.
@@ -196,7 +196,7 @@ namespace FireDistance.Objects
                     _latex.AddEquation($"w_{{пл.}} = {widthMeter}.");
                 }
             }
-            else if (ConstructionClass == ConstructionClass.IV || ConstructionClass == ConstructionClass.V)
+            else if (ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3)
             {
                 _latex.AddParagraph($"Для зданий и сооружений IV степени огнестойкости класса С2-С3 и V степени огнестойкости длина пламени принимается равной длине стены здания, обращенной к соседнему объекту.");
                 // Uses _parent.Name without a null check, so a parent is expected here.
@@ -217,7 +217,7 @@ namespace FireDistance.Objects
             _latex.AddParagraph($"Зависимость теплового потока от расстояния представлена отношением:");
             // The generic formula is written with symbols; the next equation repeats it with the
             // numbers substituted.
-            _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{w_1}}{{\\sqrt{{w_1^2 + r^2}}}} \\arctan \\frac{{h_1}}{{\\sqrt{{w_1^2 + r^2}}}} + \\frac{{h_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\arctan \\frac{{w_1}}{{\\sqrt{{{heightHalfLatex}^2 + r^2}}}} \\right) \\right],");
+            _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{w_1}}{{\\sqrt{{w_1^2 + r^2}}}} \\arctan \\frac{{h_1}}{{\\sqrt{{w_1^2 + r^2}}}} + \\frac{{h_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\arctan \\frac{{w_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\right) \\right],");
             _latex.AddParagraph($"где $h_1 = h_{{пл.}} / 2 = {heightLatex} / 2 = {heightHalfMeter}$; $w_1 = w_{{пл.}} / 2 = {widthLatex} / 2 = {widthHalfMeter}$ (рис.~А.3.2~СП~4):");
             _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{{widthHalfLatex}}}{{\\sqrt{{{widthHalfLatex}^2 + r^2}}}} \\arctan \\frac{{{heightHalfLatex}}}{{\\sqrt{{{widthHalfLatex}^2 + r^2}}}} + \\frac{{{heightHalfLatex}}}{{\\sqrt{{{heightHalfLatex}^2 + r^2}}}} \\arctan \\frac{{{widthHalfLatex}}}{{\\sqrt{{{heightHalfLatex}^2 + r^2}}}} \\right) \\right].");
 
