@@ -60,11 +60,13 @@ namespace telrara.Objects
 					parsedValue = new KeyValuePair<string, int>(key, val);
 					// If the key is not found, the entry is looked up by its integer value
 					// instead. For example, Key=Old,Value=2 resolves to whichever item has value
-					// 2. If no item has that value, the result is the default pair.
+					// 2. If no item has that value, the saved pair is kept as read, since the
+					// list may not yet hold it (the owner's afterLoad rebuilds it).
 					if (Items.ContainsKey(key) == false)
 					{
 						var tmpValue = Items.FirstOrDefault(x => x.Value == val);
-						parsedValue = tmpValue;
+						if (tmpValue.Key != null)
+							parsedValue = tmpValue;
 					}
 				}
 			}
