@@ -53,9 +53,9 @@ namespace telrara.Executors
                 // do not count as unsaved changes.
                 ParameterBus.setParameter(ParameterNames.IS_MODEL_CHANGED, false);
 
-                _model.Cursor.Object = _model.getFirstObject<IObject>();
-
                 MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
+
+                _model.Cursor.Object = _model.getFirstObject<IObject>();
 
                 MessageBus.sendQuery((int)QueryCode.COMPUTE_CONNECTED);
             });

@@ -65,7 +65,7 @@ namespace telrara.Instruments
             }
             if (firstObj != null)
             {
-                MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, null);
+                MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
                 setCurrentObject(firstObj);
             }
         }
