@@ -1,8 +1,8 @@
 /*
  * Multi-selection editor. The combo box lists the linked CComboBoxMultiProperty's Items and is
- * given its SelectedItems, and each selection change writes the selection back through setValue
- * and reports it with onValueChangedByUser. Linking also runs one setValue with the current
- * selection and then restores the IsModelChanged flag on ParameterBus to its earlier value.
+ * given its SelectedItems, a copy of the property's current value, and each selection change
+ * writes the selection back through setValue and reports it with onValueChangedByUser. Linking
+ * changes no value.
  */
 using telrara.Buses;
 using telrara.Objects;
@@ -37,24 +37,18 @@ namespace telrara.Controls.PropertyEditors
                 //友クラス
                 this._linkedProperty = (CComboBoxMultiProperty)value;
                 comboBox.ItemsSource = this._linkedProperty.Items;
+                // The combo box edits SelectedItems in place, so it gets a copy and the value
+                // itself, which a pasted object may share with its original, is never edited.
+                this._linkedProperty.SelectedItems = new System.Collections.Generic.Dictionary<string, object>(this._linkedProperty.getValue());
                 comboBox.SelectedItems = this._linkedProperty.SelectedItems;
                 comboBox.onSelectedChanged += onSelectedChanged;
-
-                // The flag is read first, defaulting to false, and written back after setValue.
-                // Any change that syncing the existing selection makes to it is undone; for
-                // example, a false flag stays false.
-                bool isModelChanged = ParameterBus.getParameter<bool>("IsModelChanged" , false );
-                _linkedProperty.setValue(_linkedProperty.SelectedItems);
-                ParameterBus.setParameter("IsModelChanged", isModelChanged );
-                
             }
         }
 
         void onSelectedChanged()
         {
-            // Unlike the initial sync, a change made in the combo box is reported as a user
-            // change, and the IsModelChanged flag is not restored. The combo box edits
-            // SelectedItems in place, so a copy is passed for setValue to see a new value.
+            // The combo box edits SelectedItems in place, so a copy is passed for setValue to see
+            // a new value.
             _linkedProperty.setValue(new System.Collections.Generic.Dictionary<string, object>(_linkedProperty.SelectedItems));
             _linkedProperty.onValueChangedByUser();
         }
