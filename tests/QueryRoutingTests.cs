@@ -13,11 +13,19 @@ using Xunit;
 /// </summary>
 public class QueryRoutingTests
 {
+    /// <summary>The tests build into tests/bin/&lt;config&gt;/, the program into bin/&lt;config&gt;/ at the root.</summary>
+    internal static string ProgramDir
+    {
+        get
+        {
+            string testDir = Path.GetDirectoryName(new Uri(typeof(QueryRoutingTests).Assembly.CodeBase).LocalPath);
+            return Path.GetFullPath(Path.Combine(testDir, "..", "..", "..", "bin", Path.GetFileName(testDir)));
+        }
+    }
+
     static readonly Lazy<CQueryController> Controller = new Lazy<CQueryController>(() =>
     {
-        // The tests build into tests/bin/<config>/, the program into bin/<config>/ at the root.
-        string testDir = Path.GetDirectoryName(new Uri(typeof(QueryRoutingTests).Assembly.CodeBase).LocalPath);
-        string programDir = Path.GetFullPath(Path.Combine(testDir, "..", "..", "..", "bin", Path.GetFileName(testDir)));
+        string programDir = ProgramDir;
         // Only the framework's executors: FireDistance's own need WPF at initialize, which Mono lacks.
         string moduleDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "telraraModules")).FullName;
         File.Copy(Path.Combine(programDir, "telraraBaseExecutors.dll"), Path.Combine(moduleDir, "telraraBaseExecutors.dll"), true);

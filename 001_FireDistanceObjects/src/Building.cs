@@ -609,7 +609,7 @@ namespace FireDistance.Objects
         /// The normative minimum distance is 6 m for C0/C1 and 10 m for the other classes. The
         /// final distance is never below it.
         /// </summary>
-        protected double NormativeDistanceLimit => ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1 ? 6 : 10;
+        protected internal double NormativeDistanceLimit => ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1 ? 6 : 10;
         /// <summary>
         /// True only for C0/C1 with no window width, either zero windows or zero manual width.
         /// C2/C3 always have a fire scenario because they use the full wall.
@@ -883,8 +883,9 @@ namespace FireDistance.Objects
                     if (DangerouslessDistance.TryGetValue(item, out double _t))
                     {
                         // True as soon as any neighbour is closer than the distance this building
-                        // needs from that neighbour's fire.
-                        if (_t > item.ActualDistance) return true;
+                        // needs from that neighbour's fire, raised to this building's normative
+                        // limit as in the report.
+                        if (Math.Max(_t, NormativeDistanceLimit) > item.ActualDistance) return true;
                     }
                     else return null;
                 }
@@ -903,7 +904,7 @@ namespace FireDistance.Objects
                 {
                     if (!item.DangerouslessDistance.TryGetValue(this, out double _t))
                         return null;
-                    if (_t > item.ActualDistance)
+                    if (Math.Max(_t, item.NormativeDistanceLimit) > item.ActualDistance)
                         return true;
                 }
                 return false;

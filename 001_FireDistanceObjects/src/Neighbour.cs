@@ -247,10 +247,11 @@ namespace FireDistance.Objects
                     return null;
 
                 var parentBuilding = _parent as IBuilding;
-                // The object is in danger when the safe distance required for a fire in the parent
-                // exceeds the actual distance.
+                // The object is in danger when the safe distance required for a fire in the parent,
+                // raised to this object's normative limit as in the report, exceeds the actual
+                // distance.
                 if (DangerouslessDistance.TryGetValue(parentBuilding, out double distance))
-                    return distance > ActualDistance;
+                    return Math.Max(distance, NormativeDistanceLimit) > ActualDistance;
 
                 return null;
             }
@@ -264,11 +265,12 @@ namespace FireDistance.Objects
             get
             {
                 // The reverse check: the parent's table holds the distance required for a fire in
-                // this neighbour; the cast assumes the parent is a Building.
+                // this neighbour, raised to the parent's normative limit as in the report; the cast
+                // assumes the parent is a Building.
                 if (!(_parent as Building).DangerouslessDistance.TryGetValue(this, out double distance))
                     return null;
 
-                return distance > ActualDistance;
+                return Math.Max(distance, (_parent as Building).NormativeDistanceLimit) > ActualDistance;
             }
         }
     }

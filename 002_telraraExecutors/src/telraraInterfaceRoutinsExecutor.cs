@@ -74,7 +74,7 @@ namespace telrara.Executors
             }
 
             DataGridColumn dataGridColumn = uiElement as DataGridColumn;
-            if (dataGridColumn != null)
+            if (dataGridColumn != null && dataGridColumn.Header is string)
             {
                 dataGridColumn.Header = localizeElementString(dataGridColumn.Header as string);
             }
@@ -83,7 +83,7 @@ namespace telrara.Executors
             if (control != null && !(control is TextBox))
             {
                 HeaderedItemsControl headerie = uiElement as HeaderedItemsControl;
-                if (headerie != null)
+                if (headerie != null && headerie.Header is string)
                     headerie.Header = localizeElementString(headerie.Header as string);
                 
                 ContentControl content = uiElement as ContentControl;
@@ -104,7 +104,7 @@ namespace telrara.Executors
                     }
                 }
                 HeaderedContentControl headered = uiElement as HeaderedContentControl;
-                if (headered != null)
+                if (headered != null && headered.Header is string)
                 {
                     headered.Header = localizeElementString(headered.Header as string);
                 }

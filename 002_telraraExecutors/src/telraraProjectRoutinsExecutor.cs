@@ -199,7 +199,9 @@ namespace telrara.Executors
 
             MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
 
-            MessageBus.sendMessage((int)MessageCode.PROJECT_SAVE_FINISHED, null);
+            // The message carries whether the project is saved now: a failed or skipped save leaves
+            // it changed, so a close, new or open that waits on the save does not go ahead.
+            MessageBus.sendMessage((int)MessageCode.PROJECT_SAVE_FINISHED, !ParameterBus.getParameter(ParameterNames.IS_MODEL_CHANGED, true));
         }
 
         private void openProject(string fileName)

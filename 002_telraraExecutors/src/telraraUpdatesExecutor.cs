@@ -41,8 +41,8 @@ namespace telrara.Executors
             {
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
                 request.UserAgent = progName;
-                WebResponse resp = request.GetResponse();
-                StreamReader sr = new StreamReader(resp.GetResponseStream());
+                using WebResponse resp = request.GetResponse();
+                using StreamReader sr = new StreamReader(resp.GetResponseStream());
                 string readStr = "";
 
                 int lineCount = 0;
@@ -127,8 +127,8 @@ namespace telrara.Executors
             {
                 WebRequest webRequest = WebRequest.Create(url);
 
-                WebResponse webResponse = webRequest.GetResponse();
-                Stream stream = webResponse.GetResponseStream();
+                using WebResponse webResponse = webRequest.GetResponse();
+                using Stream stream = webResponse.GetResponseStream();
                 long contentLength = webResponse.ContentLength;
                 using (FileStream fs = new FileStream(updatefile, FileMode.Create))
                 {
@@ -151,6 +151,8 @@ namespace telrara.Executors
             }
             catch (Exception)
             {
+                // A failed or broken download leaves no file behind, so the installer is not started.
+                File.Delete(updatefile);
             }
         }
 

@@ -181,7 +181,7 @@ public class ReportCreateExecutor : CExecutor
 				File.Copy(styleFileName, userStylesDir + "stylesheet.docx");
 			styleFileName = userStylesDir + "stylesheet.docx";
 
-			System.Diagnostics.Process pProcess = new System.Diagnostics.Process();
+			using System.Diagnostics.Process pProcess = new System.Diagnostics.Process();
 			pProcess.StartInfo.FileName = executableFileName;
 			pProcess.StartInfo.Arguments = "-s --toc \"" + latexFileName + "\" -o \"" + docxFileName + "\"" +
 										 " --reference-doc=\"" + styleFileName + "\"" +
@@ -192,8 +192,9 @@ public class ReportCreateExecutor : CExecutor
 			pProcess.EnableRaisingEvents = true;
 			pProcess.StartInfo.RedirectStandardError = true;
 			pProcess.Start();
-			pProcess.WaitForExit();
+			// stderr is read to its end before the wait, so pandoc never blocks on a full pipe.
 			string er = pProcess.StandardError.ReadToEnd();
+			pProcess.WaitForExit();
 			if (!string.IsNullOrWhiteSpace(er))
 			{
 				MessageBox.Show(er, telrara.Properties.Resources.ReportCreationError, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -315,6 +316,8 @@ public class ReportCreateExecutor : CExecutor
 			pProcess.StartInfo.RedirectStandardInput = true;
 			pProcess.StartInfo.RedirectStandardOutput = true;
 			pProcess.Start();
+			// stderr is read alongside stdout, so pandoc never blocks on a full error pipe.
+			var errorReading = pProcess.StandardError.ReadToEndAsync();
 
 			{
 				using StreamWriter sw = new StreamWriter(pProcess.StandardInput.BaseStream, System.Text.Encoding.UTF8);
@@ -327,7 +330,7 @@ public class ReportCreateExecutor : CExecutor
 				html = sr.ReadToEnd();
 			}
 			pProcess.WaitForExit();
-			string er = pProcess.StandardError.ReadToEnd();
+			string er = errorReading.Result;
 			if (!string.IsNullOrWhiteSpace(er))
 			{
 				MessageBox.Show(er, telrara.Properties.Resources.ReportCreationError, MessageBoxButton.OK, MessageBoxImage.Error);

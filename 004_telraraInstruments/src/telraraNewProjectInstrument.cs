@@ -60,6 +60,9 @@ namespace telrara.Instruments
             if (_isSelectAfterProjectSave)
             {
                 _isSelectAfterProjectSave = false;
+                // A save that failed keeps the unsaved project instead of replacing it.
+                if (arg is false)
+                    return;
                 MessageBus.sendQueryInMainThread(new CQuery((int)QueryCode.NEW_PROJECT));
             }
         }

@@ -49,6 +49,9 @@ namespace telrara.Instruments
             if (_isOpenAfterProjectSave)
             {
                 _isOpenAfterProjectSave = false;
+                // A save that failed keeps the unsaved project instead of replacing it.
+                if (arg is false)
+                    return;
 
                 CQuery query = new CQuery((int)QueryCode.OPEN_PROJECT);
                 query.setParameter("FileName", _AfterProjectSave_OpenFileName);

@@ -58,6 +58,9 @@ namespace telrara.Instruments
             if (_isOpenAfterProjectSave)
             {
                 _isOpenAfterProjectSave = false;
+                // A save that failed keeps the unsaved project instead of replacing it.
+                if (arg is false)
+                    return;
                 MessageBus.sendQueryInMainThread(new CQuery((int)QueryCode.OPEN_PROJECT));
             }
         }

@@ -94,6 +94,9 @@ namespace telrara.Controllers
             if (!_isCloseAfterSave)
                 return;
             _isCloseAfterSave = false;
+            // A save that failed leaves the window open with the unsaved project.
+            if (args is false)
+                return;
             _mainWindow.Dispatcher.BeginInvoke(new Action(_mainWindow.Close));
         }
     }

@@ -138,13 +138,17 @@ namespace telrara.Model
                             var linkProperty = property as CLinkProperty;
                             var value = linkProperty.getValue();
                             // An owner that is appended here is not checked again for links to
-                            // itself, so a chain of such links is followed only one step.
+                            // itself, so a chain of such links is followed only one step. An owner
+                            // already being removed is not appended twice.
                             if (removingObjects.Contains(value))
                             {
                                 if (linkProperty.isRemoveOwnerWithLinkedObject)
                                 {
-                                    removingObjects.Add(obj);
-                                    obj.getAllChilds(removingObjects);
+                                    if (!removingObjects.Contains(obj))
+                                    {
+                                        removingObjects.Add(obj);
+                                        obj.getAllChilds(removingObjects);
+                                    }
                                 }
                                 else
                                 {

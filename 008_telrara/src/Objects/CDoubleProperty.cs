@@ -31,11 +31,15 @@ namespace telrara.Objects
 			{
 				//Возможно пользователь ввел значение в значении и в единицах измерения вместе. 
 				//Попробуем отсечь строку, чтобы остался только double
-				for (int i = str.Length - 1; i > 0; --i)
+				int i = str.Length - 1;
+				for (; i > 0; --i)
 				{
 					if (CCommonFunctions.TryStrToDouble(str.Substring(0, i).Trim(), out value))
 						break;
 				}
+				// No prefix is a number either: the input is refused and the value stays.
+				if (i == 0)
+					return false;
 			}
 			return setValue(value);
 		}

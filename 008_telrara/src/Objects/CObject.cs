@@ -558,7 +558,7 @@ namespace telrara.Objects
 
 		/// <summary>
 		/// Each child clone is attached to the copy, which rebuilds the whole subtree. cloneSelf
-		/// can return null when no object is produced for the class name.
+		/// can return null when no object is produced for the class name; such a child is left out.
 		/// </summary>
 		public virtual object Clone()
 		{
@@ -570,7 +570,7 @@ namespace telrara.Objects
 				if (child == null)
 					continue;
 
-				(child.Clone() as IObject).setParent(copy);
+				(child.Clone() as IObject)?.setParent(copy);
 			}
 
 			return copy;

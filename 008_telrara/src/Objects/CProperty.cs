@@ -151,6 +151,8 @@ namespace telrara.Objects
         }
         public virtual bool setValue(T value)
         {
+            // The linked field may have been changed directly, so the comparison uses its value.
+            synchronizeField();
             // Both null counts as no change, so handlers are not called.
             if (value == null && _value == null) return true;
 
@@ -270,11 +272,17 @@ namespace telrara.Objects
             try
             {
                 // Uses a static T.Parse(string) if T has one; otherwise the raw string is passed
-                // on to setValue.
+                // on to setValue when it is a T.
                 MethodInfo parseMethodInfo = typeof(T).GetMethod("Parse", new Type[] { typeof(string) });
                 if (parseMethodInfo != null)
                 {
                     value = parseMethodInfo.Invoke(null, new Object[] { str });
+                }
+                // Without a Parse method only a string value fits; anything else is refused
+                // rather than handed back to setValue, which would parse it again.
+                else if (value != null && !(value is T))
+                {
+                    return false;
                 }
             }
             catch

@@ -79,8 +79,8 @@ namespace telrara.Objects
             KeyValuePair<string, string> kv;
             if (string.IsNullOrWhiteSpace(path))
             {
-                // Blank paths add a default pair (null key and value) instead of being ignored.
-                kv = new KeyValuePair<string, string>();
+                // Blank paths are ignored.
+                return;
             }
             else
             {

@@ -172,7 +172,7 @@ namespace telrara.Project
                         }
 
                         // Вызов колбека прогресса
-                        onProgress?.Invoke((int)((double)i / partNames.Length * 100));
+                        onProgress?.Invoke((int)((double)(i + 1) / Math.Min(partNames.Length, fileNames.Length) * 100));
                     }
                 }
             }

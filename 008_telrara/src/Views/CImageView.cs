@@ -5,6 +5,8 @@
  * package named by the "ProjectFileName" parameter, using the current object's resource key or, if
  * that entry is empty, its prototype's key. Visibility follows the cursor rules of the base class.
  */
+using telrara.Buses;
+using telrara.Info;
 using telrara.Objects;
 using System;
 using System.IO;
@@ -103,12 +105,15 @@ namespace telrara.Views
                 try
                 {
                     // The result is cast with as, so an override returning anything other than a
-                    // BitmapImage clears the picture. An exception while loading skips the
-                    // assignment and leaves the previous source in place.
+                    // BitmapImage clears the picture. An exception while loading is logged and
+                    // clears it too, so the previous object's picture is not shown.
                     _image.Source = getImageSource() as BitmapImage;
                 }
-                catch (Exception)
-                { }
+                catch (Exception e)
+                {
+                    _image.Source = null;
+                    LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_NON_CRITICAL_ERROR, "CImageView: " + e.Message);
+                }
             }
         }
 

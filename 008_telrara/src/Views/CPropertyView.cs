@@ -203,8 +203,8 @@ namespace telrara.Views
                 {
                     // EditorType is read as "assembly,type". For example,
                     // "Editors,Editors.ColorEditor" gives assembly Editors and type
-                    // Editors.ColorEditor. Any failure to split, load or create the editor leaves
-                    // null, and null is returned.
+                    // Editors.ColorEditor. Any failure to split, load or create the editor is
+                    // logged and leaves null, and null is returned.
                     string[] parseResult = property.EditorType.Split(',');
                     string assemblyName = parseResult[0];
                     string editorName = parseResult[1];
@@ -213,9 +213,9 @@ namespace telrara.Views
                     // yields the created object. A type that is not a UIElement gives null.
                     element = Activator.CreateInstance(assemblyName, editorName).Unwrap() as UIElement;
                 }
-                catch
+                catch (Exception e)
                 {
-
+                    LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_NON_CRITICAL_ERROR, "CPropertyView: no editor " + property.EditorType + ": " + e.Message);
                 }
                 return element;
             }

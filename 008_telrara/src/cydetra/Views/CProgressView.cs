@@ -22,7 +22,8 @@ namespace cydetra.Views
         public override void initialize()
         {
             base.initialize();
-            _closeTimer = new Timer();
+            // One-shot: the timer stops itself before Elapsed is raised.
+            _closeTimer = new Timer() { AutoReset = false };
             _closeTimer.Elapsed += _closeTimer_Elapsed;
             MessageBus.subscribeToMessage((int)MessageCode.SHOW_PROGRESS, onMessage);
         }
@@ -33,8 +34,6 @@ namespace cydetra.Views
         /// </summary>
         private void _closeTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // Disabling first makes the timer one-shot.
-            _closeTimer.Enabled = false;
             closeDialog();
         }
        
@@ -54,6 +53,9 @@ namespace cydetra.Views
                 return;
             }
 
+            // A message that arrived meanwhile restarted the timer, and its dialog stays open.
+            if (_closeTimer.Enabled)
+                return;
             _dialog.Close();
             _dialog = null;
         }
