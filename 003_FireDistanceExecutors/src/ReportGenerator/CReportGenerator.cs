@@ -101,7 +101,8 @@ public partial class CReportGenerator
                 // The embedded image is saved as a JPEG temp file, because the figure refers to a
                 // file on disk.
                 string image = TempFilesBus.GetTempFileName("FireCatCert.jpg");
-                Properties.Resources.FireCatCert.Save(image, ImageFormat.Jpeg);
+                using (var certificate = Properties.Resources.FireCatCert)
+                    certificate.Save(image, ImageFormat.Jpeg);
                 doc.AddFigure(image);
                 FireDistanceProgressDialog.IncProgress(1);
             }
