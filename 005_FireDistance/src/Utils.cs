@@ -128,8 +128,8 @@ namespace FireDistance
         #region HasFolderWritePermission
 
         /// <summary>
-        /// Returns true only if the folder exists, one of the current user's claims matches an ACL
-        /// rule that grants write, and none matches a rule that denies it. Any exception gives false.
+        /// Returns true only if the folder exists and one of the current user's claims matches an
+        /// ACL rule that grants write and is not a deny rule. Any exception gives false.
         /// </summary>
         public static bool HasFolderWritePermission(string destDir)
         {
@@ -143,7 +143,6 @@ namespace FireDistance
 
                 // Get the security identifiers for the current user. 
                 WindowsIdentity wi = WindowsIdentity.GetCurrent();
-                bool isWriteAllowed = false;
                 foreach (System.Security.Claims.Claim claim in wi.UserClaims)
                 {
                     foreach (FileSystemAccessRule rule in _rules)
@@ -155,16 +154,10 @@ namespace FireDistance
                             { continue; }    // Do the bitwise comparison: 
                                              // See if we have the write flag enabled AND that it's allowed access 
 
-                            // A deny rule for any of the user's identities wins over every allow rule.
-                            if (((int)rule.FileSystemRights & 2) > 0)
-                            {
-                                if (rule.AccessControlType == AccessControlType.Deny) return false;
-                                isWriteAllowed = true;
-                            }
+                            if ((((int)rule.FileSystemRights & 2) > 0) && (rule.AccessControlType != AccessControlType.Deny)) return true;
                         }
                     }
                 }
-                return isWriteAllowed;
             }
             catch { }
             return false;
