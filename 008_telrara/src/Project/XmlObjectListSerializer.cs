@@ -29,13 +29,16 @@ namespace telrara.Project
 
             IObject lastObject = null;
             int lastProgress = 0;
+            // Set when a property read has already moved the reader onto the next node.
+            bool isOnNextNode = false;
 
             // Создаем ридер для xml.
             using (XmlReader reader = XmlReader.Create(stream))
             {
                 // Перебор узлов xml.
-                while (reader.Read())
+                while (isOnNextNode || reader.Read())
                 {
+                    isOnNextNode = false;
                     switch (reader.NodeType)
                     {                        
                         case XmlNodeType.Element:
@@ -65,6 +68,7 @@ namespace telrara.Project
                             {
                                 // Десериализация свойства
                                 deserializeProperty(lastObject, reader);
+                                isOnNextNode = true;
                             }
                             break;
 
@@ -173,8 +177,8 @@ namespace telrara.Project
         {
             string name = reader.GetAttribute("name");
             string type = reader.GetAttribute("type");
-            // This moves the reader past the element's end tag, so the main loop then continues
-            // with the next sibling.
+            // This moves the reader past the element's end tag onto the next node, which the main
+            // loop then handles without reading further.
             string val = reader.ReadElementContentAsString();
 
             // Устанавливаем значение свойства объекта.
