@@ -25,10 +25,9 @@ public class QueryRoutingTests
 
     static readonly Lazy<CQueryController> Controller = new Lazy<CQueryController>(() =>
     {
-        string programDir = ProgramDir;
         // Only the framework's executors: FireDistance's own need WPF at initialize, which Mono lacks.
         string moduleDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "telraraModules")).FullName;
-        File.Copy(Path.Combine(programDir, "telraraBaseExecutors.dll"), Path.Combine(moduleDir, "telraraBaseExecutors.dll"), true);
+        File.Copy(Path.Combine(ProgramDir, "telraraBaseExecutors.dll"), Path.Combine(moduleDir, "telraraBaseExecutors.dll"), true);
         ParameterBus.setParameter("Model", null);
         var controller = new ProgramFolderController(moduleDir);
         controller.initialize();
