@@ -267,10 +267,11 @@ namespace FireDistance.Objects
                 // The reverse check: the parent's table holds the distance required for a fire in
                 // this neighbour, raised to the parent's normative limit as in the report; the cast
                 // assumes the parent is a Building.
-                if (!(_parent as Building).DangerouslessDistance.TryGetValue(this, out double distance))
+                var parentBuilding = _parent as Building;
+                if (!parentBuilding.DangerouslessDistance.TryGetValue(this, out double distance))
                     return null;
 
-                return Math.Max(distance, (_parent as Building).NormativeDistanceLimit) > ActualDistance;
+                return Math.Max(distance, parentBuilding.NormativeDistanceLimit) > ActualDistance;
             }
         }
     }
