@@ -29,7 +29,7 @@ namespace FireDistance.Views
         {
             base.initialize();
             this.addComponentName("webBrowser");
-            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_OBJECT_REPORT, new Action<object>(this.OnUpdateMessage));
+            MessageBus.subscribeToMessage((int)MessageCode.UPDATE_OBJECT_REPORT, this.OnUpdateMessage);
         }
 
         public override bool isCreatable()
@@ -59,7 +59,7 @@ namespace FireDistance.Views
                 // then hidden.
                 while (String.IsNullOrWhiteSpace(current_reporting_object.LatexCode))
                 {
-                    if (((IObject)current_reporting_object).getParent() is IReportingObject parent)
+                    if (current_reporting_object.getParent() is IReportingObject parent)
                     {
                         current_reporting_object = parent;
                     }

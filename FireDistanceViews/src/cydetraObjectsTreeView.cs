@@ -76,8 +76,7 @@ namespace FireDistance.Views
             SortItems(items);
 
             // создаем визуальныые нетворкнод, раскрывая сохранённые в списке cur_items
-            List<TreeViewItem> nets = createTreeItems(items, cur_items);
-            _trv.ItemsSource = nets;
+            _trv.ItemsSource = createTreeItems(items, cur_items);
         }
 
         /// <summary>
