@@ -113,7 +113,7 @@ public class ReportCreateExecutor : CExecutor
         _model.Cursor.Object = null;
         _isInProcess = true;
         _isCanceled = false;
-        Action<Exception> ExceptionHandlerAction = new Action<Exception>(ExceptionHandler);
+        Action<Exception> ExceptionHandlerAction = ExceptionHandler;
         // The progress total counts enabled reporting objects that are not neighbours, plus 4. For
         // example, 3 such buildings give a maximum of 7.
         int reportingObjectsCount = _model.getAllObjects()
