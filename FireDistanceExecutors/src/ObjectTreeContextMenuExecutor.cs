@@ -56,7 +56,7 @@ public class ObjectTreeContextMenuExecutor : CExecutor
 					MenuItem menu_item = isEmptyMenu ? null : destItems.FindByHeader(mainmenu_item.Header.ToString());
 					if (menu_item != null)
 					{
-						PropertyInfo p_isenabled = _enum_PropertyInfos.First(item => item.Name == "IsEnabled");
+						PropertyInfo p_isenabled = _enum_PropertyInfos.First(p => p.Name == "IsEnabled");
 						if (p_isenabled != null)
 						{
 							var val = p_isenabled.GetValue(mainmenu_item);
