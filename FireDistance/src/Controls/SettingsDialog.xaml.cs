@@ -1,4 +1,5 @@
 using telrara.Buses;
+using telrara.Info;
 using FireDistance.BaseClasses;
 using System;
 using System.ComponentModel;
@@ -59,8 +60,8 @@ namespace FireDistance.Controls
             DefaultValuesObject.SaveDefaultValues();
             DialogResult = true;
             Close();
-            // Message 10 is sent after the dialog has closed and the values have been saved.
-            MessageBus.sendMessage(10, null);
+            // FONT_SIZE_CHANGED is sent after the dialog has closed and the values have been saved.
+            MessageBus.sendMessage((int)MessageCode.FONT_SIZE_CHANGED, null);
         }
 
         private void window_PreviewKeyDown(object sender, KeyEventArgs e)
