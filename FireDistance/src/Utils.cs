@@ -14,8 +14,7 @@ namespace FireDistance
         //y is temperature in Kelvin
         public static double interpolate(double x, double x1, double x2, double y1, double y2)
         {
-            double result = CalcHelperDLL.interpolate(x, x1, x2, y1, y2);
-            return result;
+            return CalcHelperDLL.interpolate(x, x1, x2, y1, y2);
         }
 
         /// <summary>
@@ -24,8 +23,7 @@ namespace FireDistance
         /// </summary>
         public static double interpolate(double[] X, double[] Y, double x)
         {
-            double result = CalcHelperDLL.interpolateArray(X, X.Length, Y, Y.Length, x);
-            return result;
+            return CalcHelperDLL.interpolateArray(X, X.Length, Y, Y.Length, x);
         }
 
         #region Метод дихотомии

@@ -27,11 +27,10 @@ namespace FireDistance.BaseClasses
 
             _name = Resources.DefaultValues;
 
-            CBoolProperty prop = new CBoolProperty("IsCheckUpdatesEnabled", this, "_IsCheckUpdatesEnabled")
+            addProperty(new CBoolProperty("IsCheckUpdatesEnabled", this, "_IsCheckUpdatesEnabled")
             {
                 DisplayName = Resources.IsCheckUpdatesEnabled
-            };
-            addProperty(prop);
+            });
 
             addProperty(new CBoolProperty("IsAutoSaveEveryEnabled", this, "_IsAutoSaveEveryEnabled"));
             addProperty(new CIntProperty("AutoSaveEveryIntervalMinutes", this, "_AutoSaveEveryIntervalMinutes"));

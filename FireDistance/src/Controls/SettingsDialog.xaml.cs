@@ -19,8 +19,7 @@ namespace FireDistance.Controls
             PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null)
             {
-                var e = new PropertyChangedEventArgs(propertyName);
-                handler(this, e);
+                handler(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 
@@ -93,8 +92,7 @@ namespace FireDistance.Controls
             {
                 // Each wheel notch moves the scale by 0.1, clamped to the slider's 1 to 2 range.
                 // For example, 1.95 goes up to 2.
-                var value = Math.Max(Math.Min(sliderScale.Value + Math.Sign(e.Delta) * 0.1, 2), 1);
-                sliderScale.Value = value;
+                sliderScale.Value = Math.Max(Math.Min(sliderScale.Value + Math.Sign(e.Delta) * 0.1, 2), 1);
                 e.Handled = true;
             }
         }

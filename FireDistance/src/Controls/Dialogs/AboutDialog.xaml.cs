@@ -28,12 +28,10 @@ namespace FireDistance.Controls.Dialogs
             }
             else
             {
-                int regLeftDays = Enigma_IDE64.EP_RegKeyDaysLeft();
-                lblDaysCount.Content = regLeftDays.ToString();
+                lblDaysCount.Content = Enigma_IDE64.EP_RegKeyDaysLeft().ToString();
             }
 
-            var version = "v" + ParameterBus.getParameter<string>("ProgramVersionString", "");
-            lblVersion.Content = version;
+            lblVersion.Content = "v" + ParameterBus.getParameter<string>("ProgramVersionString", "");
             // Uses the saved scale, not a value being previewed in the settings dialog.
             Resources["UIScale"] = ConfigBus.UIScale;
         }
