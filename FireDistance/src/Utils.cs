@@ -137,13 +137,13 @@ namespace FireDistance
                 if (!di.Exists) return false;
 
                 DirectorySecurity dirAcl = di.GetAccessControl(AccessControlSections.Access);
-                AuthorizationRuleCollection _rules = dirAcl.GetAccessRules(true, true, typeof(SecurityIdentifier));
+                AuthorizationRuleCollection rules = dirAcl.GetAccessRules(true, true, typeof(SecurityIdentifier));
 
                 // Get the security identifiers for the current user. 
                 WindowsIdentity wi = WindowsIdentity.GetCurrent();
                 foreach (System.Security.Claims.Claim claim in wi.UserClaims)
                 {
-                    foreach (FileSystemAccessRule rule in _rules)
+                    foreach (FileSystemAccessRule rule in rules)
                     {
                         if (claim.Value == rule.IdentityReference.Value)
                         {

@@ -46,11 +46,11 @@ namespace FireDistance.BaseClasses
 
         public void SaveDefaultValues()
         {
-            foreach (IProperty d in getProperties())
+            foreach (IProperty property in getProperties())
             {
                 // Each remaining property is written to the config under its own name. These names
                 // must match the keys read above.
-                ConfigBus.setParameter(d.Name, d.getValueAsObject());
+                ConfigBus.setParameter(property.Name, property.getValueAsObject());
             }
             // The timer reads from the config, so it must run after the values have been written.
             UpdateAutoSaveTimer();

@@ -4,9 +4,9 @@ namespace FireDistance.BaseClasses
 {
     public static class FireProtectionSystemExtentions
     {
-        public static string ToLocalizedString(this FireProtectionSystem calcMethod)
+        public static string ToLocalizedString(this FireProtectionSystem fireProtectionSystem)
         {
-            switch (calcMethod)
+            switch (fireProtectionSystem)
             {
                 case FireProtectionSystem.None: return "нет";
                 case FireProtectionSystem.Watering: return "водяное орошение по СП 5";

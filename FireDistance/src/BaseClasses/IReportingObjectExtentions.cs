@@ -29,7 +29,7 @@ namespace FireDistance.BaseClasses
                 // table. A single-line one stays as a table row.
                 if (parags.Length > 1)
                 {
-                    foreach (var key in parags) latexDocument.AddParagraph(key);
+                    foreach (var parag in parags) latexDocument.AddParagraph(parag);
                     latexDocument.AddParagraph(" ");
                     isPrinted = true;
                 }
