@@ -152,7 +152,7 @@ namespace FireDistance
                             { continue; }    // Do the bitwise comparison: 
                                              // See if we have the write flag enabled AND that it's allowed access 
 
-                            if ((((int)rule.FileSystemRights & 2) > 0) && (rule.AccessControlType != AccessControlType.Deny)) return true;
+                            if ((((int)rule.FileSystemRights & (int)FileSystemRights.WriteData) > 0) && (rule.AccessControlType != AccessControlType.Deny)) return true;
                         }
                     }
                 }
