@@ -14,8 +14,7 @@ namespace FireDistance
         //y is temperature in Kelvin
         public static double interpolate(double x, double x1, double x2, double y1, double y2)
         {
-            double result = CalcHelperDLL.interpolate(x, x1, x2, y1, y2);
-            return result;
+            return CalcHelperDLL.interpolate(x, x1, x2, y1, y2);
         }
 
         /// <summary>
@@ -24,8 +23,7 @@ namespace FireDistance
         /// </summary>
         public static double interpolate(double[] X, double[] Y, double x)
         {
-            double result = CalcHelperDLL.interpolateArray(X, X.Length, Y, Y.Length, x);
-            return result;
+            return CalcHelperDLL.interpolateArray(X, X.Length, Y, Y.Length, x);
         }
 
         #region Метод дихотомии
@@ -139,13 +137,13 @@ namespace FireDistance
                 if (!di.Exists) return false;
 
                 DirectorySecurity dirAcl = di.GetAccessControl(AccessControlSections.Access);
-                AuthorizationRuleCollection _rules = dirAcl.GetAccessRules(true, true, typeof(SecurityIdentifier));
+                AuthorizationRuleCollection rules = dirAcl.GetAccessRules(true, true, typeof(SecurityIdentifier));
 
                 // Get the security identifiers for the current user. 
                 WindowsIdentity wi = WindowsIdentity.GetCurrent();
                 foreach (System.Security.Claims.Claim claim in wi.UserClaims)
                 {
-                    foreach (FileSystemAccessRule rule in _rules)
+                    foreach (FileSystemAccessRule rule in rules)
                     {
                         if (claim.Value == rule.IdentityReference.Value)
                         {
@@ -154,7 +152,7 @@ namespace FireDistance
                             { continue; }    // Do the bitwise comparison: 
                                              // See if we have the write flag enabled AND that it's allowed access 
 
-                            if ((((int)rule.FileSystemRights & 2) > 0) && (rule.AccessControlType != AccessControlType.Deny)) return true;
+                            if ((((int)rule.FileSystemRights & (int)FileSystemRights.WriteData) > 0) && (rule.AccessControlType != AccessControlType.Deny)) return true;
                         }
                     }
                 }

@@ -1,4 +1,5 @@
 using telrara.Buses;
+using telrara.Info;
 using FireDistance.BaseClasses;
 using System;
 using System.ComponentModel;
@@ -18,8 +19,7 @@ namespace FireDistance.Controls
             PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null)
             {
-                var e = new PropertyChangedEventArgs(propertyName);
-                handler(this, e);
+                handler(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 
@@ -59,8 +59,8 @@ namespace FireDistance.Controls
             DefaultValuesObject.SaveDefaultValues();
             DialogResult = true;
             Close();
-            // Message 10 is sent after the dialog has closed and the values have been saved.
-            MessageBus.sendMessage(10, null);
+            // FONT_SIZE_CHANGED is sent after the dialog has closed and the values have been saved.
+            MessageBus.sendMessage((int)MessageCode.FONT_SIZE_CHANGED, null);
         }
 
         private void window_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -92,8 +92,7 @@ namespace FireDistance.Controls
             {
                 // Each wheel notch moves the scale by 0.1, clamped to the slider's 1 to 2 range.
                 // For example, 1.95 goes up to 2.
-                var value = Math.Max(Math.Min(sliderScale.Value + Math.Sign(e.Delta) * 0.1, 2), 1);
-                sliderScale.Value = value;
+                sliderScale.Value = Math.Max(Math.Min(sliderScale.Value + Math.Sign(e.Delta) * 0.1, 2), 1);
                 e.Handled = true;
             }
         }
