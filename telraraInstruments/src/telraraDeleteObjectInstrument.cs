@@ -47,7 +47,7 @@ namespace telrara.Instruments
             query.setParameter("IsShowQueryDialog", true);
             query.setParameter("IsChangeCursorAfterDeleting", true);
             MessageBus.sendQuery(query);
-            // ProjectChanged is sent even if the user declines in the confirmation dialog.
+            // UPDATE_ALL_VIEWS is sent even if the user declines in the confirmation dialog.
             MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
         }
 

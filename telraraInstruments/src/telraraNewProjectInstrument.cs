@@ -52,7 +52,7 @@ namespace telrara.Instruments
         }
 
         /// <summary>
-        /// Replays a deferred New on the main thread; note this path sends no ProjectChanged
+        /// Replays a deferred New on the main thread; note this path sends no UPDATE_ALL_VIEWS
         /// message, unlike the direct path in select.
         /// </summary>
         private void onProjectSaveFinished(object arg)

@@ -11,7 +11,7 @@ using telrara.Info;
 namespace telrara.Instruments
 {
     /// <summary>
-    /// Drives the recent-files menu: up to seven items, each bound to config key LastFileN by its
+    /// Drives the recent-files menu: up to seven items, each bound to config key LastFileNameN by its
     /// position in the link order, plus a separator shown only when at least one entry exists.
     /// </summary>
     public class telraraOpenLastFilesInstrument : CPushButtonInstrument
