@@ -1,6 +1,7 @@
 using telrara.Instruments;
 using telrara.Objects;
 using telrara.Buses;
+using FireDistance.Info;
 
 namespace FireDistance.Instruments
 {
@@ -15,9 +16,9 @@ namespace FireDistance.Instruments
 			addComponentName("btnCopyObject");
 			setToolTip("Copy");
 			setHotKeyToolTip("Ctrl+C");
-            // Message 4099 asks every instrument to publish its enabled state on the parameter
+            // GET_INSTRUMENT_ENABLED asks every instrument to publish its enabled state on the parameter
             // bus.
-            MessageBus.subscribeToMessage(4099, onGetEnabledMessage);
+            MessageBus.subscribeToMessage((int)FireDistanceMessageCode.GET_INSTRUMENT_ENABLED, onGetEnabledMessage);
             setCheckCursor(true);
         }
 
@@ -39,10 +40,10 @@ namespace FireDistance.Instruments
 		public override void select()
 		{
 			// The base call runs first; then the current object, possibly null, is broadcast as
-			// message 4098, which the paste instrument stores as its source.
+			// SAVE_OBJECTID_FOR_PASTE, which the paste instrument stores as its source.
 			base.select();
 			var obj = getCurrentObject();
-            MessageBus.sendMessage(4098, obj);
+            MessageBus.sendMessage((int)FireDistanceMessageCode.SAVE_OBJECTID_FOR_PASTE, obj);
         }
 
         /// <summary>Обработчик запроса возможности действия.</summary>

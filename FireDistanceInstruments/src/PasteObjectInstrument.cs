@@ -3,6 +3,8 @@ using telrara.Instruments;
 using telrara.Objects;
 using telrara.Buses;
 using FireDistance.BaseClasses;
+using FireDistance.Info;
+using telrara.Info;
 
 namespace FireDistance.Instruments
 {
@@ -22,8 +24,8 @@ namespace FireDistance.Instruments
 			addComponentName("btnPasteObject");
 			setToolTip("Paste");
 			setHotKeyToolTip("Ctrl+V");
-            MessageBus.subscribeToMessage(4098, onSaveObjectID);
-            MessageBus.subscribeToMessage(4099, onGetEnabledMessage);
+            MessageBus.subscribeToMessage((int)FireDistanceMessageCode.SAVE_OBJECTID_FOR_PASTE, onSaveObjectID);
+            MessageBus.subscribeToMessage((int)FireDistanceMessageCode.GET_INSTRUMENT_ENABLED, onGetEnabledMessage);
             setCheckCursor(true);
         }
 
@@ -105,12 +107,12 @@ namespace FireDistance.Instruments
 			else
 			{
 				// The clone is attached under the ancestor matching the original's parent type.
-				// Message 2 is then sent after the clone's properties are updated.
+				// UPDATE_ALL_VIEWS is then sent after the clone's properties are updated.
 				var clone = ((ICloneable)wanted_to_replace).Clone() as IObject;
 				var parent = castToParent(_model.Cursor.Object);
 				clone.setParent(parent);
 				clone.UpdatePropertiesCondition(true);
-				MessageBus.sendMessage(2, null);
+				MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
 			}
 		}
 

@@ -8,6 +8,7 @@ using System.IO;
 using telrara.Controls;
 using System;
 using FireDistance.BaseClasses;
+using FireDistance.Info;
 
 namespace FireDistance.Instruments
 {
@@ -56,9 +57,9 @@ namespace FireDistance.Instruments
                 cur_obj.Reset();
             }
 
-            // Query 4101 with a null current object; the same query follows a model check in the
+            // UPDATE_CALCULATION with a null current object; the same query follows a model check in the
             // update instrument.
-            var query = new CQuery(4101);
+            var query = new CQuery((int)FireDistanceQueryCode.UPDATE_CALCULATION);
             query.setParameter("CurrentObject", null);
             MessageBus.sendQuery(query);
 
@@ -70,13 +71,13 @@ namespace FireDistance.Instruments
                 Filter = "Word 2007-2013 documents|*.docx"
             };
             // The dialog reopens until a writable folder is chosen or the user cancels; only then
-            // is query 4097 sent with the file name.
+            // is CREATE_REPORT sent with the file name.
             while (Dlg.ShowDialog() == true)
             {
                 var dir = new FileInfo(Dlg.FileName).DirectoryName;
                 if (Utils.HasFolderWritePermission(dir))
                 {
-                    MessageBus.sendQuery(4097, "FileName", Dlg.FileName);
+                    MessageBus.sendQuery((int)FireDistanceQueryCode.CREATE_REPORT, "FileName", Dlg.FileName);
                     break;
                 }
                 System.Windows.MessageBox.Show("У Вас нет доступа для создания файла в указанной директории" +

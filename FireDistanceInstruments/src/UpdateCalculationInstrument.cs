@@ -3,6 +3,7 @@ using telrara.Objects;
 using SD = System.Diagnostics;
 using telrara.Buses;
 using telrara.Executors;
+using FireDistance.Info;
 
 namespace FireDistance.Instruments
 {
@@ -35,14 +36,14 @@ namespace FireDistance.Instruments
 				cur_obj.Reset();
 			}
 
-			// Query 4100 validates the model; a missing IsModelCorrect answer counts as false and
+			// CHECK_IS_MODEL_CORRECT validates the model; a missing IsModelCorrect answer counts as false and
 			// stops here.
-			var query = new CQuery(4100);
+			var query = new CQuery((int)FireDistanceQueryCode.CHECK_IS_MODEL_CORRECT);
 			MessageBus.sendQuery(query);
 			if (!query.getParameter("IsModelCorrect",false))
 				return;
-            // Query 4101 with a null current object is sent only when the model passed the check.
-            query = new CQuery(4101);
+            // UPDATE_CALCULATION with a null current object is sent only when the model passed the check.
+            query = new CQuery((int)FireDistanceQueryCode.UPDATE_CALCULATION);
             query.setParameter("CurrentObject", null);
             MessageBus.sendQuery(query);
         }
