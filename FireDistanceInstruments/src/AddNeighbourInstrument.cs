@@ -26,7 +26,7 @@ namespace FireDistance.Instruments
 		{
 			// A neighbour hangs under a building, so when the cursor is on a neighbour we climb
 			// one level to its owning building; a null object yields null.
-			var res=obj?.getObject<IBuilding>() as IObject;
+			var res=obj?.getObject<IBuilding>();
 			if (res is INeighbour)
 			{
 				res = res.getParent()?.getObject<IBuilding>();

@@ -42,8 +42,7 @@ namespace FireDistance.Instruments
 			// The base call runs first; then the current object, possibly null, is broadcast as
 			// SAVE_OBJECTID_FOR_PASTE, which the paste instrument stores as its source.
 			base.select();
-			var obj = getCurrentObject();
-            MessageBus.sendMessage((int)FireDistanceMessageCode.SAVE_OBJECTID_FOR_PASTE, obj);
+            MessageBus.sendMessage((int)FireDistanceMessageCode.SAVE_OBJECTID_FOR_PASTE, getCurrentObject());
         }
 
         /// <summary>Обработчик запроса возможности действия.</summary>

@@ -108,7 +108,7 @@ namespace FireDistance.Instruments
 			{
 				// The clone is attached under the ancestor matching the original's parent type.
 				// UPDATE_ALL_VIEWS is then sent after the clone's properties are updated.
-				var clone = ((ICloneable)wanted_to_replace).Clone() as IObject;
+				var clone = wanted_to_replace.Clone() as IObject;
 				var parent = castToParent(_model.Cursor.Object);
 				clone.setParent(parent);
 				clone.UpdatePropertiesCondition(true);

@@ -45,7 +45,7 @@ namespace FireDistance.Instruments
                 System.Windows.MessageBox.Show(telrara.Properties.Resources.LicenseHasExpiredError,
                     telrara.Properties.Resources.AboutFireDistance, System.Windows.MessageBoxButton.OK,
                     System.Windows.MessageBoxImage.Stop);
-                var main_win = ParameterBus.getParameter("MainWindow", default(System.Windows.Window));
+                var main_win = ParameterBus.getParameter<System.Windows.Window>("MainWindow", null);
                 if (main_win == null)
                     return;
                 main_win.Close();
