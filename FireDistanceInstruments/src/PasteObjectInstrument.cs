@@ -98,9 +98,9 @@ namespace FireDistance.Instruments
 				return;
 			}
 			base.select();
-			var wanted_to_replace = _model.getObjectById(_object_id);
+			var object_to_paste = _model.getObjectById(_object_id);
 			// The copied object may have been deleted since copying; paste then turns off.
-			if (wanted_to_replace == null)
+			if (object_to_paste == null)
 			{
 				setEnabled(false);
 			}
@@ -108,7 +108,7 @@ namespace FireDistance.Instruments
 			{
 				// The clone is attached under the ancestor matching the original's parent type.
 				// UPDATE_ALL_VIEWS is then sent after the clone's properties are updated.
-				var clone = wanted_to_replace.Clone() as IObject;
+				var clone = object_to_paste.Clone() as IObject;
 				var parent = castToParent(_model.Cursor.Object);
 				clone.setParent(parent);
 				clone.UpdatePropertiesCondition(true);
