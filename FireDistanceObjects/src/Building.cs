@@ -8,6 +8,7 @@ using System.Text;
 using System.Windows;
 using telrara.Buses;
 using telrara.Common;
+using telrara.Info;
 using telrara.LaTeX;
 using telrara.Objects;
 using telrara.Properties;
@@ -132,9 +133,9 @@ namespace FireDistance.Objects
                             throw new ArgumentException();
                     }
                     UpdatePropertiesCondition();
-                    // Message 7 is also sent at the end of UpdatePropertiesCondition when change
-                    // notification is enabled, so other listeners may receive it twice.
-                    MessageBus.sendMessage(7, this);
+                    // UPDATE_PROPERTY_VIEW is also sent at the end of UpdatePropertiesCondition when
+                    // change notification is enabled, so other listeners may receive it twice.
+                    MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, this);
                 },
             });
 
@@ -334,11 +335,11 @@ namespace FireDistance.Objects
             });
 
             // Neighbours, which derive from this class, skip this step. Only the top-level
-            // building listens for message 6 (property changed) and drives the recalculation.
+            // building listens for OBJECT_PROPERTY_CHANGED and drives the recalculation.
             if (!(this is INeighbour))
             {
                 UpdatePropertiesCondition();
-                MessageBus.subscribeToMessage(6, OnPropertyChanged);
+                MessageBus.subscribeToMessage((int)MessageCode.OBJECT_PROPERTY_CHANGED, OnPropertyChanged);
             }
         }
         #endregion
@@ -500,7 +501,7 @@ namespace FireDistance.Objects
             }
             base.UpdatePropertiesCondition(true);
             if (IsChangeNotificationEnabled)
-                MessageBus.sendMessage(7, this);
+                MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, this);
         }
         #endregion
 
@@ -547,9 +548,9 @@ namespace FireDistance.Objects
                     if (parent == this)
                     {
                         Reset();
-                        // Message 2 is sent only after the results are cleared, and only by the
-                        // owning building.
-                        MessageBus.sendMessage(2, null);
+                        // UPDATE_ALL_VIEWS is sent only after the results are cleared, and only by
+                        // the owning building.
+                        MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
                     }
                 }
             }
