@@ -362,8 +362,8 @@ namespace FireDistance.Objects
         #region Реализация IBuilding
         #region Значения свойств, заданных пользователем
         protected string _Description = String.Empty;
-        protected KeyValuePair<string, int> _FireResistance = new KeyValuePair<string, int>(FireResistanceExtentions.ToLocalizedString(FireResistance.I), 0);
-        protected KeyValuePair<string, int> _ConstructionClass = new KeyValuePair<string, int>(ConstructionClassExtentions.ToLocalizedString(ConstructionClass.C0), 0);
+        protected KeyValuePair<string, int> _FireResistance = new KeyValuePair<string, int>(FireResistanceExtentions.ToLocalizedString(FireResistance.I), (int)FireResistance.I);
+        protected KeyValuePair<string, int> _ConstructionClass = new KeyValuePair<string, int>(ConstructionClassExtentions.ToLocalizedString(ConstructionClass.C0), (int)ConstructionClass.C0);
         protected Dictionary<string, object> _WallMaterials = new Dictionary<string, object>
         {
             { MaterialExtentions.ToLocalizedString(Material.BehindWindow), Material.BehindWindow },
