@@ -627,7 +627,7 @@ namespace FireDistance.Objects
         public virtual void Calculate()
         {
             var neighbours = getChildsCastSorted<Neighbour>();
-            using (CLatexSection F = new CLatexSection(_latex, "Расчет теплового потока"))
+            using (new CLatexSection(_latex, "Расчет теплового потока"))
             {
                 _latex.AddSubSection($"Тепловой поток при пожаре в здании «{base.Name.ToLatexValidString()}»");
                 if (IsNoFire)
@@ -648,7 +648,7 @@ namespace FireDistance.Objects
                             // 10.
                             _FlameHeight = Height - WindowsLowLevel;
                             CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                            _latex.AddEquation($"L = {(this as CObject).Str(nameof(Height))} - {(this as CObject).Str(nameof(WindowsLowLevel))} = {_height}");
+                            _latex.AddEquation($"L = {this.Str(nameof(Height))} - {this.Str(nameof(WindowsLowLevel))} = {_height}");
                             if (_FlameHeight > 10) _FlameHeight = 10;
                             CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
                             _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {_height}$.");
@@ -658,13 +658,13 @@ namespace FireDistance.Objects
                             _latex.AddParagraph($"Высота пламени для зданий, сооружений I-IV степеней огнестойкости, класса конструктивной пожарной опасности С0 и С1 принимается равной удвоенной высоте оконных проемов:");
                             _FlameHeight = WindowsHeight * 2;
                             CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                            _latex.AddEquation($"h_{{пл.}} = {(this as CObject).Str(nameof(WindowsHeight))} \\cdot 2 = {_height}.");
+                            _latex.AddEquation($"h_{{пл.}} = {this.Str(nameof(WindowsHeight))} \\cdot 2 = {_height}.");
                         }
                     }
                     else if (ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3)
                     {
                         _latex.AddParagraph("Для зданий и сооружений IV степени огнестойкости класса С2-С3 и V степени огнестойкости высота принимается равной высоте здания до верха покрытия или конька крыши (но не более 10~м).");
-                        _latex.AddParagraph($"Высота здания: $h_{{зд.}} = {(this as CObject).StrF(nameof(Height))}$.");
+                        _latex.AddParagraph($"Высота здания: $h_{{зд.}} = {this.StrF(nameof(Height))}$.");
                         _FlameHeight = Math.Min(10, Height);
                         CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
                         _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {_height}$.");
@@ -684,7 +684,7 @@ namespace FireDistance.Objects
                             // With the defaults, 5 × 1.3 = 6.5 m, so w = 3.25.
                             _FlameWidth = WindowsCount * OneWindowWidth;
                             CCommonFunctions.StrF(FlameWidth, out _flame_raw, out _flame);
-                            _latex.AddEquation($"w_{{пл.}} = {(this as CObject).Str(nameof(WindowsCount))} \\cdot {(this as CObject).Str(nameof(OneWindowWidth))} = {_flame}.");
+                            _latex.AddEquation($"w_{{пл.}} = {this.Str(nameof(WindowsCount))} \\cdot {this.Str(nameof(OneWindowWidth))} = {_flame}.");
                         }
                         else
                         {
@@ -696,7 +696,7 @@ namespace FireDistance.Objects
                     else if (ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3)
                     {
                         _latex.AddParagraph("Для зданий и сооружений IV степени огнестойкости класса С2-С3 и V степени огнестойкости длина пламени принимается равной длине стены здания, обращенной к соседнему объекту.");
-                        _latex.AddParagraph($"Длина стены, обращенной к соседнему зданию: ${(this as CObject).StrF(nameof(WallWidth))}$.");
+                        _latex.AddParagraph($"Длина стены, обращенной к соседнему зданию: ${this.StrF(nameof(WallWidth))}$.");
                         _FlameWidth = WallWidth;
                         CCommonFunctions.StrF(FlameWidth, out _flame_raw, out _flame);
                         _latex.AddEquation($"w_{{пл.}} = {_flame}.");
@@ -732,7 +732,7 @@ namespace FireDistance.Objects
                     _latex.AppendLine(ch.LatexCode);
                 }
             }
-            using (CLatexSection F = new CLatexSection(_latex, "Определение минимального противопожарного расстояния"))
+            using (new CLatexSection(_latex, "Определение минимального противопожарного расстояния"))
             {
                 _latex.AddParagraph($"Горючие материалы наружных конструкций здания «{base.Name.ToLatexValidString()}»:");
                 using (var t = _latex.NewTable("", new[] { .5, .5 }))
@@ -742,14 +742,14 @@ namespace FireDistance.Objects
                         t.AddRow(MaterialExtentions.ToLocalizedString(m), string.Format("{0:0.##}", MaterialExtentions.Qcr(m, UserMaterialQcr)));
                 }
                 // Both of these calls also store _minQcr and _qCorrect, which are needed later for
-                // the reverse-direction search. The local q is overwritten and not used.
-                CalcMinQcr(out double q, out string minq);
+                // the reverse-direction search.
+                CalcMinQcr(out _, out string minq);
                 _latex.AddParagraph($"Минимальная критическая плотность теплового потока для здания «{base.Name.ToLatexValidString()}» составляет ${minq}$.");
-                CalcQcorrect(out q, out string qcorr);
+                CalcQcorrect(out _, out string qcorr);
                 _latex.AddParagraph($"Допустимая плотность теплового потока для здания «{base.Name.ToLatexValidString()}» составляет:");
                 _latex.AddEquation($"q_{{доп.1}} = 0{{,}}8 \\cdot q_{{крит.}} = {qcorr}.");
                 var thisCoef = GetActualAttenuationCoefficient();
-                var k1 = (this as CObject).Str(nameof(AttenuationCoefficient));
+                var k1 = this.Str(nameof(AttenuationCoefficient));
                 if (FireProtectionSystem == FireProtectionSystem.Watering)
                 {
                     _latex.AddParagraph($"Здание «{base.Name.ToLatexValidString()}» оборудовано водяной завесой в соответствии с СП~5.13130. Коэффициент ослабления падающего теплового потока принимается равным ${k1}$.");
@@ -762,7 +762,7 @@ namespace FireDistance.Objects
                     _latex.AddParagraph($"В рассматриваемой стене здания «{base.Name.ToLatexValidString()}» нет оконных проемов, поэтому сценарий пожара не рассматривается.");
                 foreach (Neighbour neighbour in neighbours)
                 {
-                    using (var sF = new CLatexSubSection(_latex, $"«{base.Name.ToLatexValidString()}» --- «{neighbour.Name.ToLatexValidString()}»"))
+                    using (new CLatexSubSection(_latex, $"«{base.Name.ToLatexValidString()}» --- «{neighbour.Name.ToLatexValidString()}»"))
                     {
                         _latex.AddParagraph($"Горючие материалы наружных конструкций здания «{neighbour.Name.ToLatexValidString()}»:");
                         using (var t = _latex.NewTable("", new[] { .5, .5 }))
@@ -771,13 +771,13 @@ namespace FireDistance.Objects
                             foreach (var m in neighbour.WallMaterials)
                                 t.AddRow(MaterialExtentions.ToLocalizedString(m), string.Format("{0:0.##}", MaterialExtentions.Qcr(m, neighbour.UserMaterialQcr)));
                         }
-                        neighbour.CalcMinQcr(out double nq, out string nminq);
+                        neighbour.CalcMinQcr(out _, out string nminq);
                         _latex.AddParagraph($"Минимальная критическая плотность теплового потока для здания «{neighbour.Name.ToLatexValidString()}» составляет ${nminq}$.");
                         neighbour.CalcQcorrect(out double nqcorr, out string nqcorr_s);
                         _latex.AddParagraph($"Допустимая плотность теплового потока для здания «{neighbour.Name.ToLatexValidString()}» составляет:");
                         _latex.AddEquation($"q_{{доп.2}} = 0{{,}}8 \\cdot q_{{крит.}} = {nqcorr_s}.");
                         var neighbourCoef = neighbour.GetActualAttenuationCoefficient();
-                        var k2 = (neighbour as CObject).Str(nameof(AttenuationCoefficient));
+                        var k2 = neighbour.Str(nameof(AttenuationCoefficient));
                         if (neighbour.FireProtectionSystem == FireProtectionSystem.Watering)
                         {
                             _latex.AddParagraph($"Здание «{neighbour.Name.ToLatexValidString()}» оборудовано водяной завесой в соответствии с СП~5.13130. Коэффициент ослабления падающего теплового потока принимается равным ${k2}$.");
@@ -848,7 +848,7 @@ namespace FireDistance.Objects
                     }
                 }
             }
-            using (var sF = new CLatexSubSection(_latex, "Результаты расчета"))
+            using (new CLatexSubSection(_latex, "Результаты расчета"))
             {
                 bool IsGood = true;
                 using (var t = _latex.NewTable("", new[] { .25, .25, .25, .25 }))

@@ -91,8 +91,7 @@ namespace FireDistance.Objects
         /// </summary>
         public void SaveToPng(string filename)
         {
-            double width = _chartControl.Width, height = _chartControl.Height;
-            _chartControl.ImageExporter.SaveToFile(filename, new NSize((int)width, (int)height), new NResolution(200, 200), new NPngImageFormat());
+            _chartControl.ImageExporter.SaveToFile(filename, new NSize((int)_chartControl.Width, (int)_chartControl.Height), new NResolution(200, 200), new NPngImageFormat());
         }
     }
 }

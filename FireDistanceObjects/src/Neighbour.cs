@@ -26,8 +26,7 @@ namespace FireDistance.Objects
         {
             base.initialize();
 
-            var pActualDistance = new CDoubleProperty("ActualDistance", this, nameof(_ActualDistance)) { Category = "20_Calc", DisplayName = "Фактическое расстояние до здания ...", WidthEditField = 150, isAffectsTheResult = true, Format = "{0:0.##}", MeasureUnit = Resources.muMeter, MinValue = 1, };
-            addProperty(pActualDistance);
+            addProperty(new CDoubleProperty("ActualDistance", this, nameof(_ActualDistance)) { Category = "20_Calc", DisplayName = "Фактическое расстояние до здания ...", WidthEditField = 150, isAffectsTheResult = true, Format = "{0:0.##}", MeasureUnit = Resources.muMeter, MinValue = 1, });
 
             // Runs once here so captions are set before a parent is assigned; afterSetParent runs
             // it again.
