@@ -189,8 +189,8 @@ namespace FireDistance.Objects
                     var p = getProperty(nameof(UserMaterialQcr));
                     if (p != null)
                     {
-                        var b = _WallMaterials.ContainsValue(Material.UserDefined);
-                        if ((p.IsVisible && !b) || (!p.IsVisible && b))
+                        var isUserDefined = _WallMaterials.ContainsValue(Material.UserDefined);
+                        if ((p.IsVisible && !isUserDefined) || (!p.IsVisible && isUserDefined))
                             UpdatePropertiesCondition();
                     }
                 },
@@ -636,7 +636,7 @@ namespace FireDistance.Objects
                 }
                 else
                 {
-                    string _height_raw, _height, _flame_raw, _flame;
+                    string heightLatex, heightMeter, widthLatex, widthMeter;
                     if (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1)
                     {
                         if (IsHaveWallsG2G4 || !IsHaveInterfloorGap)
@@ -647,18 +647,18 @@ namespace FireDistance.Objects
                             // example, 6 − 1.5 = 4.5 m stays 4.5, while 14 − 1.5 = 12.5 m becomes
                             // 10.
                             _FlameHeight = Height - WindowsLowLevel;
-                            CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                            _latex.AddEquation($"L = {this.Str(nameof(Height))} - {this.Str(nameof(WindowsLowLevel))} = {_height}");
+                            CCommonFunctions.StrF(FlameHeight, out heightLatex, out heightMeter);
+                            _latex.AddEquation($"L = {this.Str(nameof(Height))} - {this.Str(nameof(WindowsLowLevel))} = {heightMeter}");
                             if (_FlameHeight > 10) _FlameHeight = 10;
-                            CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                            _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {_height}$.");
+                            CCommonFunctions.StrF(FlameHeight, out heightLatex, out heightMeter);
+                            _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {heightMeter}$.");
                         }
                         else
                         {
                             _latex.AddParagraph($"Высота пламени для зданий, сооружений I-IV степеней огнестойкости, класса конструктивной пожарной опасности С0 и С1 принимается равной удвоенной высоте оконных проемов:");
                             _FlameHeight = WindowsHeight * 2;
-                            CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                            _latex.AddEquation($"h_{{пл.}} = {this.Str(nameof(WindowsHeight))} \\cdot 2 = {_height}.");
+                            CCommonFunctions.StrF(FlameHeight, out heightLatex, out heightMeter);
+                            _latex.AddEquation($"h_{{пл.}} = {this.Str(nameof(WindowsHeight))} \\cdot 2 = {heightMeter}.");
                         }
                     }
                     else if (ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3)
@@ -666,8 +666,8 @@ namespace FireDistance.Objects
                         _latex.AddParagraph("Для зданий и сооружений IV степени огнестойкости класса С2-С3 и V степени огнестойкости высота принимается равной высоте здания до верха покрытия или конька крыши (но не более 10~м).");
                         _latex.AddParagraph($"Высота здания: $h_{{зд.}} = {this.StrF(nameof(Height))}$.");
                         _FlameHeight = Math.Min(10, Height);
-                        CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                        _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {_height}$.");
+                        CCommonFunctions.StrF(FlameHeight, out heightLatex, out heightMeter);
+                        _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {heightMeter}$.");
                     }
                     else
                     {
@@ -675,7 +675,7 @@ namespace FireDistance.Objects
                     }
                     // The formula uses half-dimensions. For example, a 2.8 m flame gives h = 1.4.
                     _h = _FlameHeight / 2;
-                    CCommonFunctions.StrF(h, out string _height_value, out string _height_string);
+                    CCommonFunctions.StrF(h, out string heightHalfLatex, out string heightHalfMeter);
                     if (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1)
                     {
                         _latex.AddParagraph("Длина поверхности пламени для зданий, сооружений I-IV степеней огнестойкости, класса конструктивной пожарной опасности С0 и С1 принимается равной сумме горизонтальных размеров окон в помещениях пожара (без учета простенков между окнами):");
@@ -683,14 +683,14 @@ namespace FireDistance.Objects
                         {
                             // With the defaults, 5 × 1.3 = 6.5 m, so w = 3.25.
                             _FlameWidth = WindowsCount * OneWindowWidth;
-                            CCommonFunctions.StrF(FlameWidth, out _flame_raw, out _flame);
-                            _latex.AddEquation($"w_{{пл.}} = {this.Str(nameof(WindowsCount))} \\cdot {this.Str(nameof(OneWindowWidth))} = {_flame}.");
+                            CCommonFunctions.StrF(FlameWidth, out widthLatex, out widthMeter);
+                            _latex.AddEquation($"w_{{пл.}} = {this.Str(nameof(WindowsCount))} \\cdot {this.Str(nameof(OneWindowWidth))} = {widthMeter}.");
                         }
                         else
                         {
                             _FlameWidth = WindowsWidth;
-                            CCommonFunctions.StrF(FlameWidth, out _flame_raw, out _flame);
-                            _latex.AddEquation($"w_{{пл.}} = {_flame}.");
+                            CCommonFunctions.StrF(FlameWidth, out widthLatex, out widthMeter);
+                            _latex.AddEquation($"w_{{пл.}} = {widthMeter}.");
                         }
                     }
                     else if (ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3)
@@ -698,31 +698,31 @@ namespace FireDistance.Objects
                         _latex.AddParagraph("Для зданий и сооружений IV степени огнестойкости класса С2-С3 и V степени огнестойкости длина пламени принимается равной длине стены здания, обращенной к соседнему объекту.");
                         _latex.AddParagraph($"Длина стены, обращенной к соседнему зданию: ${this.StrF(nameof(WallWidth))}$.");
                         _FlameWidth = WallWidth;
-                        CCommonFunctions.StrF(FlameWidth, out _flame_raw, out _flame);
-                        _latex.AddEquation($"w_{{пл.}} = {_flame}.");
+                        CCommonFunctions.StrF(FlameWidth, out widthLatex, out widthMeter);
+                        _latex.AddEquation($"w_{{пл.}} = {widthMeter}.");
                     }
                     else
                     {
                         throw new ArgumentException();
                     }
                     _w = _FlameWidth / 2;
-                    CCommonFunctions.StrF(w, out string _width_value, out string _width_string);
+                    CCommonFunctions.StrF(w, out string widthHalfLatex, out string widthHalfMeter);
 
                     _latex.AddParagraph("Зависимость теплового потока от расстояния представлена отношением:");
                     // The generic formula is written with symbols only; the next equation repeats
                     // it with the numbers substituted.
                     _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{w_1}}{{\\sqrt{{w_1^2 + r^2}}}} \\arctan \\frac{{h_1}}{{\\sqrt{{w_1^2 + r^2}}}} + \\frac{{h_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\arctan \\frac{{w_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\right) \\right],");
-                    _latex.AddParagraph($"где $h_1 = h_{{пл.}} / 2 = {_height_raw} / 2 = {_height_string}$; $w_1 = w_{{пл.}} / 2 = {_flame_raw} / 2 = {_width_string}$ (рис.~А.3.2~СП~4):");
-                    _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{{_width_value}}}{{\\sqrt{{{_width_value}^2 + r^2}}}} \\arctan \\frac{{{_height_value}}}{{\\sqrt{{{_width_value}^2 + r^2}}}} + \\frac{{{_height_value}}}{{\\sqrt{{{_height_value}^2 + r^2}}}} \\arctan \\frac{{{_width_value}}}{{\\sqrt{{{_height_value}^2 + r^2}}}} \\right) \\right].");
+                    _latex.AddParagraph($"где $h_1 = h_{{пл.}} / 2 = {heightLatex} / 2 = {heightHalfMeter}$; $w_1 = w_{{пл.}} / 2 = {widthLatex} / 2 = {widthHalfMeter}$ (рис.~А.3.2~СП~4):");
+                    _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{{widthHalfLatex}}}{{\\sqrt{{{widthHalfLatex}^2 + r^2}}}} \\arctan \\frac{{{heightHalfLatex}}}{{\\sqrt{{{widthHalfLatex}^2 + r^2}}}} + \\frac{{{heightHalfLatex}}}{{\\sqrt{{{heightHalfLatex}^2 + r^2}}}} \\arctan \\frac{{{widthHalfLatex}}}{{\\sqrt{{{heightHalfLatex}^2 + r^2}}}} \\right) \\right].");
                     _latex.AddParagraph("Результаты расчета теплового потока представлены ниже.");
                     // The chart samples only these fixed distances from 3 to 25 m. The flux here
                     // has no attenuation applied.
-                    var charts1 = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, GetQ(r)));
-                    var chart1 = new HeatFlowChart();
-                    chart1.RenderChart(charts1, 0, 25, null);
-                    var bf1 = TempFilesBus.GetTempFileName();
-                    chart1.SaveToPng(bf1);
-                    _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{base.Name.ToLatexValidString()}» от расстояния до облучаемого объекта", bf1);
+                    var points = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, GetQ(r)));
+                    var chart = new HeatFlowChart();
+                    chart.RenderChart(points, 0, 25, null);
+                    var imageFileName = TempFilesBus.GetTempFileName();
+                    chart.SaveToPng(imageFileName);
+                    _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{base.Name.ToLatexValidString()}» от расстояния до облучаемого объекта", imageFileName);
                 }
                 // Each neighbour computes and writes its own flux section before the pairwise
                 // comparison, which needs the neighbour's _w and _h.
@@ -801,12 +801,12 @@ namespace FireDistance.Objects
                             // flux, reduced by the neighbour's protection coefficient.
                             GetRmin(nqcorr, neighbourCoef, out r1res, out r1);
                             _latex.AddParagraph($"При пожаре в здании «{base.Name.ToLatexValidString()}» безопасное расстояние для здания «{neighbour.Name.ToLatexValidString()}» составляет ${r1}$.");
-                            var charts2 = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, GetQ(r, neighbourCoef)));
-                            var chart2 = new HeatFlowChart();
-                            chart2.RenderChart(charts2, 0, 25, new[] { new Tuple<double, double>(r1res, nqcorr) });
-                            var bf2 = TempFilesBus.GetTempFileName();
-                            chart2.SaveToPng(bf2);
-                            _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{base.Name.ToLatexValidString()}» от расстояния до облучаемого объекта «{neighbour.Name.ToLatexValidString()}»", bf2);
+                            var points = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, GetQ(r, neighbourCoef)));
+                            var chart = new HeatFlowChart();
+                            chart.RenderChart(points, 0, 25, new[] { new Tuple<double, double>(r1res, nqcorr) });
+                            var imageFileName = TempFilesBus.GetTempFileName();
+                            chart.SaveToPng(imageFileName);
+                            _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{base.Name.ToLatexValidString()}» от расстояния до облучаемого объекта «{neighbour.Name.ToLatexValidString()}»", imageFileName);
                         }
                         // Stored on the neighbour, keyed by this building, as the distance the
                         // neighbour needs from this fire.
@@ -825,12 +825,12 @@ namespace FireDistance.Objects
                             // this building's allowed flux and coefficient.
                             neighbour.GetRmin(_qCorrect, thisCoef, out r2res, out r2);
                             _latex.AddParagraph($"При пожаре в здании «{neighbour.Name.ToLatexValidString()}» безопасное расстояние для здания «{base.Name.ToLatexValidString()}» составляет ${r2}$.");
-                            var charts2 = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, neighbour.GetQ(r, thisCoef)));
-                            var chart2 = new HeatFlowChart();
-                            chart2.RenderChart(charts2, 0, 25, new[] { new Tuple<double, double>(r2res, _qCorrect) });
-                            var bf2 = TempFilesBus.GetTempFileName();
-                            chart2.SaveToPng(bf2);
-                            _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{neighbour.Name.ToLatexValidString()}» от расстояния до облучаемого объекта «{base.Name.ToLatexValidString()}»", bf2);
+                            var points = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, neighbour.GetQ(r, thisCoef)));
+                            var chart = new HeatFlowChart();
+                            chart.RenderChart(points, 0, 25, new[] { new Tuple<double, double>(r2res, _qCorrect) });
+                            var imageFileName = TempFilesBus.GetTempFileName();
+                            chart.SaveToPng(imageFileName);
+                            _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{neighbour.Name.ToLatexValidString()}» от расстояния до облучаемого объекта «{base.Name.ToLatexValidString()}»", imageFileName);
                         }
                         DangerouslessDistance.Add(neighbour, r2res);
                         using (var tt = _latex.NewTable("Определение минимального противопожарного расстояния:", new[] { .25, .25, .25, .25 }))
@@ -881,12 +881,12 @@ namespace FireDistance.Objects
                 if (!DangerouslessDistance.Any()) return null;
                 foreach (Neighbour item in getChildsCast<Neighbour>())
                 {
-                    if (DangerouslessDistance.TryGetValue(item, out double _t))
+                    if (DangerouslessDistance.TryGetValue(item, out double distance))
                     {
                         // True as soon as any neighbour is closer than the distance this building
                         // needs from that neighbour's fire, raised to this building's normative
                         // limit as in the report.
-                        if (Math.Max(_t, NormativeDistanceLimit) > item.ActualDistance) return true;
+                        if (Math.Max(distance, NormativeDistanceLimit) > item.ActualDistance) return true;
                     }
                     else return null;
                 }
@@ -903,9 +903,9 @@ namespace FireDistance.Objects
             {
                 foreach (Neighbour item in getChildsCast<Neighbour>())
                 {
-                    if (!item.DangerouslessDistance.TryGetValue(this, out double _t))
+                    if (!item.DangerouslessDistance.TryGetValue(this, out double distance))
                         return null;
-                    if (Math.Max(_t, item.NormativeDistanceLimit) > item.ActualDistance)
+                    if (Math.Max(distance, item.NormativeDistanceLimit) > item.ActualDistance)
                         return true;
                 }
                 return false;

@@ -224,12 +224,12 @@ namespace FireDistance.Objects
 
             // Flux is sampled only at these distances from 3 to 25 m, and the chart is drawn from
             // 0 to 25 m, so nothing is plotted below 3 m.
-            var gr = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select((r) => new Tuple<double, double>(r, GetQ(r)));
-            HeatFlowChart riverDose = new HeatFlowChart();
-            riverDose.RenderChart(gr, 0, 25);
+            var points = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select((r) => new Tuple<double, double>(r, GetQ(r)));
+            HeatFlowChart chart = new HeatFlowChart();
+            chart.RenderChart(points, 0, 25);
             // The PNG goes to a temporary file that the report figure references by path.
             var imageFileName = TempFilesBus.GetTempFileName();
-            riverDose.SaveToPng(imageFileName);
+            chart.SaveToPng(imageFileName);
 
             _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{Name.ToLatexValidString()}» от расстояния до облучаемого объекта", imageFileName);
         }

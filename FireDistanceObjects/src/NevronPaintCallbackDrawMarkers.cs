@@ -67,7 +67,7 @@ namespace FireDistance.Objects
 
                 // Левый край по оси Y
                 NPointF pointY = new NPointF();
-                // X = 0 is the left edge only while the X axis starts at 0, as in RenderChart(gr,
+                // X = 0 is the left edge only while the X axis starts at 0, as in RenderChart(points,
                 // 0, 25).
                 xYTransformation.Transform(new NVector2DD(0, value.Item2), ref pointY);
 
