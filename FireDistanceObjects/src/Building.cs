@@ -8,6 +8,7 @@ using System.Text;
 using System.Windows;
 using telrara.Buses;
 using telrara.Common;
+using telrara.Info;
 using telrara.LaTeX;
 using telrara.Objects;
 using telrara.Properties;
@@ -132,9 +133,9 @@ namespace FireDistance.Objects
                             throw new ArgumentException();
                     }
                     UpdatePropertiesCondition();
-                    // Message 7 is also sent at the end of UpdatePropertiesCondition when change
-                    // notification is enabled, so other listeners may receive it twice.
-                    MessageBus.sendMessage(7, this);
+                    // UPDATE_PROPERTY_VIEW is also sent at the end of UpdatePropertiesCondition when
+                    // change notification is enabled, so other listeners may receive it twice.
+                    MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, this);
                 },
             });
 
@@ -188,8 +189,8 @@ namespace FireDistance.Objects
                     var p = getProperty(nameof(UserMaterialQcr));
                     if (p != null)
                     {
-                        var b = _WallMaterials.ContainsValue(Material.UserDefined);
-                        if ((p.IsVisible && !b) || (!p.IsVisible && b))
+                        var isUserDefined = _WallMaterials.ContainsValue(Material.UserDefined);
+                        if ((p.IsVisible && !isUserDefined) || (!p.IsVisible && isUserDefined))
                             UpdatePropertiesCondition();
                     }
                 },
@@ -334,11 +335,11 @@ namespace FireDistance.Objects
             });
 
             // Neighbours, which derive from this class, skip this step. Only the top-level
-            // building listens for message 6 (property changed) and drives the recalculation.
+            // building listens for OBJECT_PROPERTY_CHANGED and drives the recalculation.
             if (!(this is INeighbour))
             {
                 UpdatePropertiesCondition();
-                MessageBus.subscribeToMessage(6, OnPropertyChanged);
+                MessageBus.subscribeToMessage((int)MessageCode.OBJECT_PROPERTY_CHANGED, OnPropertyChanged);
             }
         }
         #endregion
@@ -361,8 +362,8 @@ namespace FireDistance.Objects
         #region Реализация IBuilding
         #region Значения свойств, заданных пользователем
         protected string _Description = String.Empty;
-        protected KeyValuePair<string, int> _FireResistance = new KeyValuePair<string, int>(FireResistanceExtentions.ToLocalizedString(FireResistance.I), 0);
-        protected KeyValuePair<string, int> _ConstructionClass = new KeyValuePair<string, int>(ConstructionClassExtentions.ToLocalizedString(ConstructionClass.C0), 0);
+        protected KeyValuePair<string, int> _FireResistance = new KeyValuePair<string, int>(FireResistanceExtentions.ToLocalizedString(FireResistance.I), (int)FireResistance.I);
+        protected KeyValuePair<string, int> _ConstructionClass = new KeyValuePair<string, int>(ConstructionClassExtentions.ToLocalizedString(ConstructionClass.C0), (int)ConstructionClass.C0);
         protected Dictionary<string, object> _WallMaterials = new Dictionary<string, object>
         {
             { MaterialExtentions.ToLocalizedString(Material.BehindWindow), Material.BehindWindow },
@@ -500,7 +501,7 @@ namespace FireDistance.Objects
             }
             base.UpdatePropertiesCondition(true);
             if (IsChangeNotificationEnabled)
-                MessageBus.sendMessage(7, this);
+                MessageBus.sendMessage((int)MessageCode.UPDATE_PROPERTY_VIEW, this);
         }
         #endregion
 
@@ -547,9 +548,9 @@ namespace FireDistance.Objects
                     if (parent == this)
                     {
                         Reset();
-                        // Message 2 is sent only after the results are cleared, and only by the
-                        // owning building.
-                        MessageBus.sendMessage(2, null);
+                        // UPDATE_ALL_VIEWS is sent only after the results are cleared, and only by
+                        // the owning building.
+                        MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
                     }
                 }
             }
@@ -626,7 +627,7 @@ namespace FireDistance.Objects
         public virtual void Calculate()
         {
             var neighbours = getChildsCastSorted<Neighbour>();
-            using (CLatexSection F = new CLatexSection(_latex, "Расчет теплового потока"))
+            using (new CLatexSection(_latex, "Расчет теплового потока"))
             {
                 _latex.AddSubSection($"Тепловой поток при пожаре в здании «{base.Name.ToLatexValidString()}»");
                 if (IsNoFire)
@@ -635,7 +636,7 @@ namespace FireDistance.Objects
                 }
                 else
                 {
-                    string _height_raw, _height, _flame_raw, _flame;
+                    string heightLatex, heightMeter, widthLatex, widthMeter;
                     if (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1)
                     {
                         if (IsHaveWallsG2G4 || !IsHaveInterfloorGap)
@@ -646,27 +647,27 @@ namespace FireDistance.Objects
                             // example, 6 − 1.5 = 4.5 m stays 4.5, while 14 − 1.5 = 12.5 m becomes
                             // 10.
                             _FlameHeight = Height - WindowsLowLevel;
-                            CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                            _latex.AddEquation($"L = {(this as CObject).Str(nameof(Height))} - {(this as CObject).Str(nameof(WindowsLowLevel))} = {_height}");
+                            CCommonFunctions.StrF(FlameHeight, out heightLatex, out heightMeter);
+                            _latex.AddEquation($"L = {this.Str(nameof(Height))} - {this.Str(nameof(WindowsLowLevel))} = {heightMeter}");
                             if (_FlameHeight > 10) _FlameHeight = 10;
-                            CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                            _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {_height}$.");
+                            CCommonFunctions.StrF(FlameHeight, out heightLatex, out heightMeter);
+                            _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {heightMeter}$.");
                         }
                         else
                         {
                             _latex.AddParagraph($"Высота пламени для зданий, сооружений I-IV степеней огнестойкости, класса конструктивной пожарной опасности С0 и С1 принимается равной удвоенной высоте оконных проемов:");
                             _FlameHeight = WindowsHeight * 2;
-                            CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                            _latex.AddEquation($"h_{{пл.}} = {(this as CObject).Str(nameof(WindowsHeight))} \\cdot 2 = {_height}.");
+                            CCommonFunctions.StrF(FlameHeight, out heightLatex, out heightMeter);
+                            _latex.AddEquation($"h_{{пл.}} = {this.Str(nameof(WindowsHeight))} \\cdot 2 = {heightMeter}.");
                         }
                     }
                     else if (ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3)
                     {
                         _latex.AddParagraph("Для зданий и сооружений IV степени огнестойкости класса С2-С3 и V степени огнестойкости высота принимается равной высоте здания до верха покрытия или конька крыши (но не более 10~м).");
-                        _latex.AddParagraph($"Высота здания: $h_{{зд.}} = {(this as CObject).StrF(nameof(Height))}$.");
+                        _latex.AddParagraph($"Высота здания: $h_{{зд.}} = {this.StrF(nameof(Height))}$.");
                         _FlameHeight = Math.Min(10, Height);
-                        CCommonFunctions.StrF(FlameHeight, out _height_raw, out _height);
-                        _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {_height}$.");
+                        CCommonFunctions.StrF(FlameHeight, out heightLatex, out heightMeter);
+                        _latex.AddParagraph($"Высота пламени составляет: $h_{{пл.}} = {heightMeter}$.");
                     }
                     else
                     {
@@ -674,7 +675,7 @@ namespace FireDistance.Objects
                     }
                     // The formula uses half-dimensions. For example, a 2.8 m flame gives h = 1.4.
                     _h = _FlameHeight / 2;
-                    CCommonFunctions.StrF(h, out string _height_value, out string _height_string);
+                    CCommonFunctions.StrF(h, out string heightHalfLatex, out string heightHalfMeter);
                     if (ConstructionClass == ConstructionClass.C0 || ConstructionClass == ConstructionClass.C1)
                     {
                         _latex.AddParagraph("Длина поверхности пламени для зданий, сооружений I-IV степеней огнестойкости, класса конструктивной пожарной опасности С0 и С1 принимается равной сумме горизонтальных размеров окон в помещениях пожара (без учета простенков между окнами):");
@@ -682,46 +683,46 @@ namespace FireDistance.Objects
                         {
                             // With the defaults, 5 × 1.3 = 6.5 m, so w = 3.25.
                             _FlameWidth = WindowsCount * OneWindowWidth;
-                            CCommonFunctions.StrF(FlameWidth, out _flame_raw, out _flame);
-                            _latex.AddEquation($"w_{{пл.}} = {(this as CObject).Str(nameof(WindowsCount))} \\cdot {(this as CObject).Str(nameof(OneWindowWidth))} = {_flame}.");
+                            CCommonFunctions.StrF(FlameWidth, out widthLatex, out widthMeter);
+                            _latex.AddEquation($"w_{{пл.}} = {this.Str(nameof(WindowsCount))} \\cdot {this.Str(nameof(OneWindowWidth))} = {widthMeter}.");
                         }
                         else
                         {
                             _FlameWidth = WindowsWidth;
-                            CCommonFunctions.StrF(FlameWidth, out _flame_raw, out _flame);
-                            _latex.AddEquation($"w_{{пл.}} = {_flame}.");
+                            CCommonFunctions.StrF(FlameWidth, out widthLatex, out widthMeter);
+                            _latex.AddEquation($"w_{{пл.}} = {widthMeter}.");
                         }
                     }
                     else if (ConstructionClass == ConstructionClass.C2 || ConstructionClass == ConstructionClass.C3)
                     {
                         _latex.AddParagraph("Для зданий и сооружений IV степени огнестойкости класса С2-С3 и V степени огнестойкости длина пламени принимается равной длине стены здания, обращенной к соседнему объекту.");
-                        _latex.AddParagraph($"Длина стены, обращенной к соседнему зданию: ${(this as CObject).StrF(nameof(WallWidth))}$.");
+                        _latex.AddParagraph($"Длина стены, обращенной к соседнему зданию: ${this.StrF(nameof(WallWidth))}$.");
                         _FlameWidth = WallWidth;
-                        CCommonFunctions.StrF(FlameWidth, out _flame_raw, out _flame);
-                        _latex.AddEquation($"w_{{пл.}} = {_flame}.");
+                        CCommonFunctions.StrF(FlameWidth, out widthLatex, out widthMeter);
+                        _latex.AddEquation($"w_{{пл.}} = {widthMeter}.");
                     }
                     else
                     {
                         throw new ArgumentException();
                     }
                     _w = _FlameWidth / 2;
-                    CCommonFunctions.StrF(w, out string _width_value, out string _width_string);
+                    CCommonFunctions.StrF(w, out string widthHalfLatex, out string widthHalfMeter);
 
                     _latex.AddParagraph("Зависимость теплового потока от расстояния представлена отношением:");
                     // The generic formula is written with symbols only; the next equation repeats
                     // it with the numbers substituted.
                     _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{w_1}}{{\\sqrt{{w_1^2 + r^2}}}} \\arctan \\frac{{h_1}}{{\\sqrt{{w_1^2 + r^2}}}} + \\frac{{h_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\arctan \\frac{{w_1}}{{\\sqrt{{h_1^2 + r^2}}}} \\right) \\right],");
-                    _latex.AddParagraph($"где $h_1 = h_{{пл.}} / 2 = {_height_raw} / 2 = {_height_string}$; $w_1 = w_{{пл.}} / 2 = {_flame_raw} / 2 = {_width_string}$ (рис.~А.3.2~СП~4):");
-                    _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{{_width_value}}}{{\\sqrt{{{_width_value}^2 + r^2}}}} \\arctan \\frac{{{_height_value}}}{{\\sqrt{{{_width_value}^2 + r^2}}}} + \\frac{{{_height_value}}}{{\\sqrt{{{_height_value}^2 + r^2}}}} \\arctan \\frac{{{_width_value}}}{{\\sqrt{{{_height_value}^2 + r^2}}}} \\right) \\right].");
+                    _latex.AddParagraph($"где $h_1 = h_{{пл.}} / 2 = {heightLatex} / 2 = {heightHalfMeter}$; $w_1 = w_{{пл.}} / 2 = {widthLatex} / 2 = {widthHalfMeter}$ (рис.~А.3.2~СП~4):");
+                    _latex.AddEquation($"q_{{пад.}}(r) = 94 \\cdot 4 \\cdot \\left[ \\frac{{1}}{{2 \\pi}} \\cdot \\left( \\frac{{{widthHalfLatex}}}{{\\sqrt{{{widthHalfLatex}^2 + r^2}}}} \\arctan \\frac{{{heightHalfLatex}}}{{\\sqrt{{{widthHalfLatex}^2 + r^2}}}} + \\frac{{{heightHalfLatex}}}{{\\sqrt{{{heightHalfLatex}^2 + r^2}}}} \\arctan \\frac{{{widthHalfLatex}}}{{\\sqrt{{{heightHalfLatex}^2 + r^2}}}} \\right) \\right].");
                     _latex.AddParagraph("Результаты расчета теплового потока представлены ниже.");
                     // The chart samples only these fixed distances from 3 to 25 m. The flux here
                     // has no attenuation applied.
-                    var charts1 = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, GetQ(r)));
-                    var chart1 = new HeatFlowChart();
-                    chart1.RenderChart(charts1, 0, 25, null);
-                    var bf1 = TempFilesBus.GetTempFileName();
-                    chart1.SaveToPng(bf1);
-                    _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{base.Name.ToLatexValidString()}» от расстояния до облучаемого объекта", bf1);
+                    var points = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, GetQ(r)));
+                    var chart = new HeatFlowChart();
+                    chart.RenderChart(points, 0, 25, null);
+                    var imageFileName = TempFilesBus.GetTempFileName();
+                    chart.SaveToPng(imageFileName);
+                    _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{base.Name.ToLatexValidString()}» от расстояния до облучаемого объекта", imageFileName);
                 }
                 // Each neighbour computes and writes its own flux section before the pairwise
                 // comparison, which needs the neighbour's _w and _h.
@@ -731,7 +732,7 @@ namespace FireDistance.Objects
                     _latex.AppendLine(ch.LatexCode);
                 }
             }
-            using (CLatexSection F = new CLatexSection(_latex, "Определение минимального противопожарного расстояния"))
+            using (new CLatexSection(_latex, "Определение минимального противопожарного расстояния"))
             {
                 _latex.AddParagraph($"Горючие материалы наружных конструкций здания «{base.Name.ToLatexValidString()}»:");
                 using (var t = _latex.NewTable("", new[] { .5, .5 }))
@@ -741,14 +742,14 @@ namespace FireDistance.Objects
                         t.AddRow(MaterialExtentions.ToLocalizedString(m), string.Format("{0:0.##}", MaterialExtentions.Qcr(m, UserMaterialQcr)));
                 }
                 // Both of these calls also store _minQcr and _qCorrect, which are needed later for
-                // the reverse-direction search. The local q is overwritten and not used.
-                CalcMinQcr(out double q, out string minq);
+                // the reverse-direction search.
+                CalcMinQcr(out _, out string minq);
                 _latex.AddParagraph($"Минимальная критическая плотность теплового потока для здания «{base.Name.ToLatexValidString()}» составляет ${minq}$.");
-                CalcQcorrect(out q, out string qcorr);
+                CalcQcorrect(out _, out string qcorr);
                 _latex.AddParagraph($"Допустимая плотность теплового потока для здания «{base.Name.ToLatexValidString()}» составляет:");
                 _latex.AddEquation($"q_{{доп.1}} = 0{{,}}8 \\cdot q_{{крит.}} = {qcorr}.");
                 var thisCoef = GetActualAttenuationCoefficient();
-                var k1 = (this as CObject).Str(nameof(AttenuationCoefficient));
+                var k1 = this.Str(nameof(AttenuationCoefficient));
                 if (FireProtectionSystem == FireProtectionSystem.Watering)
                 {
                     _latex.AddParagraph($"Здание «{base.Name.ToLatexValidString()}» оборудовано водяной завесой в соответствии с СП~5.13130. Коэффициент ослабления падающего теплового потока принимается равным ${k1}$.");
@@ -761,7 +762,7 @@ namespace FireDistance.Objects
                     _latex.AddParagraph($"В рассматриваемой стене здания «{base.Name.ToLatexValidString()}» нет оконных проемов, поэтому сценарий пожара не рассматривается.");
                 foreach (Neighbour neighbour in neighbours)
                 {
-                    using (var sF = new CLatexSubSection(_latex, $"«{base.Name.ToLatexValidString()}» --- «{neighbour.Name.ToLatexValidString()}»"))
+                    using (new CLatexSubSection(_latex, $"«{base.Name.ToLatexValidString()}» --- «{neighbour.Name.ToLatexValidString()}»"))
                     {
                         _latex.AddParagraph($"Горючие материалы наружных конструкций здания «{neighbour.Name.ToLatexValidString()}»:");
                         using (var t = _latex.NewTable("", new[] { .5, .5 }))
@@ -770,13 +771,13 @@ namespace FireDistance.Objects
                             foreach (var m in neighbour.WallMaterials)
                                 t.AddRow(MaterialExtentions.ToLocalizedString(m), string.Format("{0:0.##}", MaterialExtentions.Qcr(m, neighbour.UserMaterialQcr)));
                         }
-                        neighbour.CalcMinQcr(out double nq, out string nminq);
+                        neighbour.CalcMinQcr(out _, out string nminq);
                         _latex.AddParagraph($"Минимальная критическая плотность теплового потока для здания «{neighbour.Name.ToLatexValidString()}» составляет ${nminq}$.");
                         neighbour.CalcQcorrect(out double nqcorr, out string nqcorr_s);
                         _latex.AddParagraph($"Допустимая плотность теплового потока для здания «{neighbour.Name.ToLatexValidString()}» составляет:");
                         _latex.AddEquation($"q_{{доп.2}} = 0{{,}}8 \\cdot q_{{крит.}} = {nqcorr_s}.");
                         var neighbourCoef = neighbour.GetActualAttenuationCoefficient();
-                        var k2 = (neighbour as CObject).Str(nameof(AttenuationCoefficient));
+                        var k2 = neighbour.Str(nameof(AttenuationCoefficient));
                         if (neighbour.FireProtectionSystem == FireProtectionSystem.Watering)
                         {
                             _latex.AddParagraph($"Здание «{neighbour.Name.ToLatexValidString()}» оборудовано водяной завесой в соответствии с СП~5.13130. Коэффициент ослабления падающего теплового потока принимается равным ${k2}$.");
@@ -800,12 +801,12 @@ namespace FireDistance.Objects
                             // flux, reduced by the neighbour's protection coefficient.
                             GetRmin(nqcorr, neighbourCoef, out r1res, out r1);
                             _latex.AddParagraph($"При пожаре в здании «{base.Name.ToLatexValidString()}» безопасное расстояние для здания «{neighbour.Name.ToLatexValidString()}» составляет ${r1}$.");
-                            var charts2 = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, GetQ(r, neighbourCoef)));
-                            var chart2 = new HeatFlowChart();
-                            chart2.RenderChart(charts2, 0, 25, new[] { new Tuple<double, double>(r1res, nqcorr) });
-                            var bf2 = TempFilesBus.GetTempFileName();
-                            chart2.SaveToPng(bf2);
-                            _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{base.Name.ToLatexValidString()}» от расстояния до облучаемого объекта «{neighbour.Name.ToLatexValidString()}»", bf2);
+                            var points = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, GetQ(r, neighbourCoef)));
+                            var chart = new HeatFlowChart();
+                            chart.RenderChart(points, 0, 25, new[] { new Tuple<double, double>(r1res, nqcorr) });
+                            var imageFileName = TempFilesBus.GetTempFileName();
+                            chart.SaveToPng(imageFileName);
+                            _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{base.Name.ToLatexValidString()}» от расстояния до облучаемого объекта «{neighbour.Name.ToLatexValidString()}»", imageFileName);
                         }
                         // Stored on the neighbour, keyed by this building, as the distance the
                         // neighbour needs from this fire.
@@ -824,12 +825,12 @@ namespace FireDistance.Objects
                             // this building's allowed flux and coefficient.
                             neighbour.GetRmin(_qCorrect, thisCoef, out r2res, out r2);
                             _latex.AddParagraph($"При пожаре в здании «{neighbour.Name.ToLatexValidString()}» безопасное расстояние для здания «{base.Name.ToLatexValidString()}» составляет ${r2}$.");
-                            var charts2 = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, neighbour.GetQ(r, thisCoef)));
-                            var chart2 = new HeatFlowChart();
-                            chart2.RenderChart(charts2, 0, 25, new[] { new Tuple<double, double>(r2res, _qCorrect) });
-                            var bf2 = TempFilesBus.GetTempFileName();
-                            chart2.SaveToPng(bf2);
-                            _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{neighbour.Name.ToLatexValidString()}» от расстояния до облучаемого объекта «{base.Name.ToLatexValidString()}»", bf2);
+                            var points = new[] { 3, 4, 5, 6, 7, 8, 10, 12, 14, 17, 20, 25 }.Select(r => new Tuple<double, double>(r, neighbour.GetQ(r, thisCoef)));
+                            var chart = new HeatFlowChart();
+                            chart.RenderChart(points, 0, 25, new[] { new Tuple<double, double>(r2res, _qCorrect) });
+                            var imageFileName = TempFilesBus.GetTempFileName();
+                            chart.SaveToPng(imageFileName);
+                            _latex.AddFigure($"Зависимость теплового потока при пожаре в здании «{neighbour.Name.ToLatexValidString()}» от расстояния до облучаемого объекта «{base.Name.ToLatexValidString()}»", imageFileName);
                         }
                         DangerouslessDistance.Add(neighbour, r2res);
                         using (var tt = _latex.NewTable("Определение минимального противопожарного расстояния:", new[] { .25, .25, .25, .25 }))
@@ -847,7 +848,7 @@ namespace FireDistance.Objects
                     }
                 }
             }
-            using (var sF = new CLatexSubSection(_latex, "Результаты расчета"))
+            using (new CLatexSubSection(_latex, "Результаты расчета"))
             {
                 bool IsGood = true;
                 using (var t = _latex.NewTable("", new[] { .25, .25, .25, .25 }))
@@ -880,12 +881,12 @@ namespace FireDistance.Objects
                 if (!DangerouslessDistance.Any()) return null;
                 foreach (Neighbour item in getChildsCast<Neighbour>())
                 {
-                    if (DangerouslessDistance.TryGetValue(item, out double _t))
+                    if (DangerouslessDistance.TryGetValue(item, out double distance))
                     {
                         // True as soon as any neighbour is closer than the distance this building
                         // needs from that neighbour's fire, raised to this building's normative
                         // limit as in the report.
-                        if (Math.Max(_t, NormativeDistanceLimit) > item.ActualDistance) return true;
+                        if (Math.Max(distance, NormativeDistanceLimit) > item.ActualDistance) return true;
                     }
                     else return null;
                 }
@@ -902,9 +903,9 @@ namespace FireDistance.Objects
             {
                 foreach (Neighbour item in getChildsCast<Neighbour>())
                 {
-                    if (!item.DangerouslessDistance.TryGetValue(this, out double _t))
+                    if (!item.DangerouslessDistance.TryGetValue(this, out double distance))
                         return null;
-                    if (Math.Max(_t, item.NormativeDistanceLimit) > item.ActualDistance)
+                    if (Math.Max(distance, item.NormativeDistanceLimit) > item.ActualDistance)
                         return true;
                 }
                 return false;
