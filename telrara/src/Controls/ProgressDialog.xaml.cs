@@ -2,10 +2,11 @@
  * Runs the supplied action on a new thread once the window has loaded, and lets that action report
  * progress through setProgress, StartSubProgress and IncSubProgress, which marshal onto the
  * window's dispatcher. The constructor flags decide whether the cancel button and sub-progress
- * area are shown, through bindings to string properties. Cancel only sends message 15 on the
- * message bus, while KillCurrentAction aborts the thread directly.
+ * area are shown, through bindings to string properties. Cancel only sends CANCEL_CURRENT_OPERATION
+ * on the message bus, while KillCurrentAction aborts the thread directly.
  */
 using telrara.Buses;
+using telrara.Info;
 using telrara.Properties;
 using System;
 using System.ComponentModel;
@@ -122,7 +123,7 @@ namespace telrara.Controls
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            MessageBus.sendMessage(15, null);
+            MessageBus.sendMessage((int)MessageCode.CANCEL_CURRENT_OPERATION, null);
             // The empty Background-priority invoke lets pending dispatcher work run before the
             // click handler returns.
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));

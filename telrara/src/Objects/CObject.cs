@@ -599,7 +599,7 @@ namespace telrara.Objects
 		/// </summary>
 		public virtual object cloneSelf()
 		{
-			CQuery query = new CQuery(1);
+			CQuery query = new CQuery((int)QueryCode.CREATE_OBJECT);
 			query.setParameter("ClassName", GetType().Name);
 			MessageBus.sendQuery(query);
 
