@@ -121,12 +121,11 @@ namespace telrara.Controls
 			}
 			set
 			{
-				string text = value;
 				// With no linked property the text is dropped.
 				if (this._linkedProperty != null)
 				{
                     //友クラス
-                    _linkedProperty.parse(text);
+                    _linkedProperty.parse(value);
 				}
 			}
 		}

@@ -108,7 +108,6 @@ namespace telrara.Controls
 			}
 			set
 			{
-				string text = value;
 				if (this._linkedProperty != null)
 				{
 					// Blank text for a numeric setting stops here. The message shows the error
@@ -116,7 +115,7 @@ namespace telrara.Controls
 					// stored number is kept.
 					if ( _linkedProperty.ValueType == typeof(double) )
 					{
-						if (string.IsNullOrEmpty(text) || string.IsNullOrWhiteSpace(text))
+						if (string.IsNullOrEmpty(value) || string.IsNullOrWhiteSpace(value))
 						{
 							MessageBox.Show(String.Format("{0}\n{1}. {2}", telrara.Properties.Resources.IncorrectValueError, _linkedProperty.LinkedObject.getName(), _linkedProperty.DisplayName), telrara.Properties.Resources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
 							return;
@@ -125,7 +124,7 @@ namespace telrara.Controls
 					}
 
 					//友クラス
-					_linkedProperty.parse(text);
+					_linkedProperty.parse(value);
                     // Called after parse so listeners see the new value; it is skipped when input
                     // is rejected.
                     _linkedProperty.onValueChangedByUser();

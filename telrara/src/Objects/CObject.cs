@@ -191,8 +191,7 @@ namespace telrara.Objects
 			if (property == null)
 				return false;
 
-			bool isNameSettingSuccess = property.setValue(value);
-			return isNameSettingSuccess;
+			return property.setValue(value);
 		}
 
 		public void setPropertyVisible(string propertyName, bool isVisible)
@@ -296,7 +295,7 @@ namespace telrara.Objects
 
 		protected bool removeProperty(string name)
 		{
-			return _properties.Remove(name); ;
+			return _properties.Remove(name);
 		}
 
 		public virtual IProperty[] getProperties()
@@ -308,7 +307,7 @@ namespace telrara.Objects
 		{
 			if (bWithChilds)
 			{
-				foreach (var c in (this.getChildsCast<CObject>()))
+				foreach (var c in this.getChildsCast<CObject>())
 					c.UpdatePropertiesCondition(bWithChilds);
 			}
 		}
@@ -446,7 +445,7 @@ namespace telrara.Objects
 				if (child == null)
 					continue;
 
-				if (child is T && predicate((T)(child)))
+				if (child is T && predicate((T)child))
 				{
 					result = (T)child;
 					break;
@@ -620,7 +619,7 @@ namespace telrara.Objects
 		{
 			for (var i = 0; i < _childs.Count; i++)
 			{
-				var child = (IObject)_childs[i];
+				var child = _childs[i];
 				if (child == null)
 					continue;
 

@@ -29,8 +29,7 @@ namespace telrara.Objects
 
 		public IObject createObject(string className)
 		{
-			CCreateObjectArgs args = new CCreateObjectArgs(className);
-			return createObject(args);
+			return createObject(new CCreateObjectArgs(className));
 
 		}
 

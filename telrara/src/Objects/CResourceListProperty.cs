@@ -88,8 +88,7 @@ namespace telrara.Objects
                 var key = Guid.NewGuid().ToString();
                 kv = new KeyValuePair<string, string>(key, path);
             }
-            var list = _value;
-            if (list != null)
+            if (_value != null)
             {
                 // Mutates the list in place; this does not go through setValue, so no change
                 // handlers or messages fire.
@@ -102,8 +101,7 @@ namespace telrara.Objects
         /// </summary>
         public void removeAllResourcePaths()
         {
-            var list = _value;
-            if (list != null)
+            if (_value != null)
             {
                 // Clears in place without change notification.
                 _value.Clear();

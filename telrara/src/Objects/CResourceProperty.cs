@@ -26,8 +26,7 @@ namespace telrara.Objects
             string value = "";
             if (string.IsNullOrEmpty(str))
             {
-                var tmp = default(KeyValuePair<string, string>);
-                return setValue(tmp);
+                return setValue(default(KeyValuePair<string, string>));
             }
             var splitResult = str.Split(new string[] { "&quot;" }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -43,8 +42,7 @@ namespace telrara.Objects
                     value = str0.Substring(6);
                 }
             }
-            var tt = new KeyValuePair<string, string>(key, value);
-            return setValue(tt);
+            return setValue(new KeyValuePair<string, string>(key, value));
         }
 
         #endregion

@@ -48,8 +48,7 @@ namespace telrara.Objects
             if (string.IsNullOrEmpty(str))
             {
                 // Empty input resets to the default pair rather than failing.
-                var tmp = default(KeyValuePair<string, double>);
-                return setValue(tmp);
+                return setValue(default(KeyValuePair<string, double>));
             }
             var splitResult = str.Split(new string[] { "&quot;" }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -70,8 +69,7 @@ namespace telrara.Objects
             // TryStrToDouble leaves in it.
             CCommonFunctions.TryStrToDouble(value, out var val);
 
-            var tt = new KeyValuePair<string, double>(key, val);
-            return setValue(tt);
+            return setValue(new KeyValuePair<string, double>(key, val));
         }
 
         #endregion

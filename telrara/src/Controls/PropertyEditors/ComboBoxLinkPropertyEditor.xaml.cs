@@ -71,15 +71,14 @@ namespace telrara.Controls.PropertyEditors
 				{
 					return new KeyValuePair<string, object>();
 				}
-				Objects.IObject obj = ((CComboBoxLinkProperty)_linkedProperty).getValue();
+				IObject obj = ((CComboBoxLinkProperty)_linkedProperty).getValue();
 				// No linked object yields the default pair, a null key and a null value, the same
 				// as an unlinked editor.
 				if (obj == null)
 				{
 					return new KeyValuePair<string, object>();
 				}
-				KeyValuePair<string, object> pair = new KeyValuePair<string, object>(obj.getName(), obj);
-				return pair;
+				return new KeyValuePair<string, object>(obj.getName(), obj);
 			}
 			set
 			{

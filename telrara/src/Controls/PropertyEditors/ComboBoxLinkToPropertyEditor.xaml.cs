@@ -79,8 +79,7 @@ namespace telrara.Controls.PropertyEditors
 				{
                     return new KeyValuePair<string, object>();
 				}
-                KeyValuePair<string,object> pair = new KeyValuePair<string, object>(byProperty.DisplayName, byProperty);
-				return pair;
+                return new KeyValuePair<string, object>(byProperty.DisplayName, byProperty);
 			}
 			set
 			{

@@ -46,8 +46,7 @@ namespace telrara.Controls.PropertyEditors
 
 				// Requires a non-null CStringListProperty. A null value throws when Items is read,
 				// after _linkedProperty has already been replaced.
-				CStringListProperty plink = (CStringListProperty)_linkedProperty;
-				this.Data = plink.Items;
+				this.Data = ((CStringListProperty)_linkedProperty).Items;
 			}
 		}
 
