@@ -51,10 +51,10 @@ namespace telrara.Controls
 			// measured; other elements are added without affecting the width.
 			if (control != null && iPropertyEditor != null && iPropertyEditor.LinkedProperty != null)
 			{
-				string str = iPropertyEditor.LinkedProperty.DisplayName;
-				if (str != null)
+				string displayName = iPropertyEditor.LinkedProperty.DisplayName;
+				if (displayName != null)
 				{
-					FormattedText formattedText = new FormattedText(str,
+					FormattedText formattedText = new FormattedText(displayName,
 						System.Globalization.CultureInfo.CurrentUICulture,
 						FlowDirection.LeftToRight,
 						new Typeface(this.FontFamily, this.FontStyle, this.FontWeight, this.FontStretch),

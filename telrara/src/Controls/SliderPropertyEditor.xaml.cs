@@ -74,15 +74,15 @@ namespace telrara.Controls
                 // The unboxing cast needs getValueAsObject to return a boxed double. Limits 10 to
                 // 30 with value 25 give (25-10)/20*100 = 75, truncated toward zero. A range
                 // narrower than double.Epsilon gives 0 instead of dividing by it.
-                double val1 = (double)prop.getValueAsObject();
-                double val2 = prop.MinValue;
-                double val3 = prop.MaxValue;
-                if (val3 - val2 < double.Epsilon)
+                double propertyValue = (double)prop.getValueAsObject();
+                double min = prop.MinValue;
+                double max = prop.MaxValue;
+                if (max - min < double.Epsilon)
                 {
                     return 0;
                 }
 
-                return (int)((val1 - val2) / (val3 - val2) * 100);
+                return (int)((propertyValue - min) / (max - min) * 100);
             }
             set
             {
@@ -92,12 +92,12 @@ namespace telrara.Controls
                     return;
                 }
 
-                double val2 = prop.MinValue;
-                double val3 = prop.MaxValue;
+                double min = prop.MinValue;
+                double max = prop.MaxValue;
                 // The reverse mapping turns 50 on limits 10 to 30 into 10 + 0.5*20 = 20. Unlike
                 // the check-box editor, it does not call onValueChangedByUser.
-                double val1 = val2 + value / 100.0 * (val3 - val2);
-                prop.setValue(val1);
+                double propertyValue = min + value / 100.0 * (max - min);
+                prop.setValue(propertyValue);
             }
         }
 

@@ -64,9 +64,9 @@ namespace telrara.Objects
 					// list may not yet hold it (the owner's afterLoad rebuilds it).
 					if (Items.ContainsKey(key) == false)
 					{
-						var tmpValue = Items.FirstOrDefault(x => x.Value == val);
-						if (tmpValue.Key != null)
-							parsedValue = tmpValue;
+						var itemWithValue = Items.FirstOrDefault(x => x.Value == val);
+						if (itemWithValue.Key != null)
+							parsedValue = itemWithValue;
 					}
 				}
 			}

@@ -35,9 +35,9 @@ namespace telrara.Objects
                     var propParams = str.Split(',');
                     if (propParams.Length == 2)
                     {
-                        var ownerObjectByBeId = propParams[0];
+                        var ownerId = propParams[0];
                         var propName = propParams[1];
-                        var ownerObj = model.getObjectById(ownerObjectByBeId);
+                        var ownerObj = model.getObjectById(ownerId);
                         if (ownerObj != null)
                            prop= ownerObj.getProperty(propName);
                     }

@@ -41,18 +41,18 @@ namespace telrara.Objects
                 var splitResult = str.Split(new string[] { "&quot;" }, StringSplitOptions.RemoveEmptyEntries);
                 string key = "";
                 string value = "";
-                foreach (var str0 in splitResult)
+                foreach (var token in splitResult)
                 {
                     // A token shorter than four characters makes Substring throw, and one shorter
                     // than six throws at the Value= check.
-                    if (str0.Substring(0, 4) == "Key=")
+                    if (token.Substring(0, 4) == "Key=")
                     {
-                        key = str0.Substring(4);
+                        key = token.Substring(4);
                         value = "";
                     }
-                    else if (str0.Substring(0, 6) == "Value=")
+                    else if (token.Substring(0, 6) == "Value=")
                     {
-                        value = str0.Substring(6);
+                        value = token.Substring(6);
                         // A pair is stored only when Value= arrives; a Key= without a following
                         // Value= is dropped, and a Value= with no Key= is stored with an empty
                         // key.

@@ -30,16 +30,16 @@ namespace telrara.Objects
             }
             var splitResult = str.Split(new string[] { "&quot;" }, StringSplitOptions.RemoveEmptyEntries);
 
-            foreach (var str0 in splitResult)
+            foreach (var token in splitResult)
             {
                 // Later tokens override earlier ones; only the last Key= and Value= are kept.
-                if (str0.Substring(0, 4) == "Key=")
+                if (token.Substring(0, 4) == "Key=")
                 {
-                    key = str0.Substring(4);
+                    key = token.Substring(4);
                 }
-                else if (str0.Substring(0, 6) == "Value=")
+                else if (token.Substring(0, 6) == "Value=")
                 {
-                    value = str0.Substring(6);
+                    value = token.Substring(6);
                 }
             }
             return setValue(new KeyValuePair<string, string>(key, value));

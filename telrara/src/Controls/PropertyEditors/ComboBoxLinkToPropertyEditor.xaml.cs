@@ -72,14 +72,14 @@ namespace telrara.Controls.PropertyEditors
 				{
                     return new KeyValuePair<string, object>();
 				}
-				IProperty byProperty =  ((CComboBoxLinkToPropertyProperty)_linkedProperty).getValue();
+				IProperty targetProperty =  ((CComboBoxLinkToPropertyProperty)_linkedProperty).getValue();
 				// With no target property the default pair, a null key and a null value, is
 				// returned, as for an unlinked editor.
-				if (byProperty == null)
+				if (targetProperty == null)
 				{
                     return new KeyValuePair<string, object>();
 				}
-                return new KeyValuePair<string, object>(byProperty.DisplayName, byProperty);
+                return new KeyValuePair<string, object>(targetProperty.DisplayName, targetProperty);
 			}
 			set
 			{

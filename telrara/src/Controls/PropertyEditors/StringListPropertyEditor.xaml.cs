@@ -77,9 +77,9 @@ namespace telrara.Controls.PropertyEditors
 				// With no linked property the chosen string is dropped and no change is reported.
 				if (this._linkedProperty != null)
 				{
-					CStringListProperty reader = (CStringListProperty)_linkedProperty;
-					reader.setValue(value);
-					reader.onValueChangedByUser();
+					CStringListProperty stringListProperty = (CStringListProperty)_linkedProperty;
+					stringListProperty.setValue(value);
+					stringListProperty.onValueChangedByUser();
 				}
 			}
 		}
