@@ -21,7 +21,7 @@ namespace telrara.Controls
 		/// Registered under the name NameWidth and backing the NameWidth property below. The
 		/// constructor replaces the metadata default of 10 with 0.
 		/// </summary>
-		public static readonly DependencyProperty ScaleFactorProperty = DependencyProperty.Register("NameWidth", typeof(double), typeof(PropertiesCategoryPanel), new PropertyMetadata(10.0));
+		public static readonly DependencyProperty NameWidthProperty = DependencyProperty.Register("NameWidth", typeof(double), typeof(PropertiesCategoryPanel), new PropertyMetadata(10.0));
 
 		#endregion Dependency Properties
 
@@ -29,8 +29,8 @@ namespace telrara.Controls
 
 		public double NameWidth
 		{
-			get { return (double)GetValue(ScaleFactorProperty); }
-			set { SetValue(ScaleFactorProperty, value); }
+			get { return (double)GetValue(NameWidthProperty); }
+			set { SetValue(NameWidthProperty, value); }
 		}
 		#endregion Properties
 
