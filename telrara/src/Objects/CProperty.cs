@@ -139,8 +139,7 @@ namespace telrara.Objects
             if (value == null) return setValue(default(T));
             if (value is T)
             {
-                T val = (T)value;
-                return this.setValue(val);
+                return this.setValue((T)value);
             }
             else
             {
