@@ -48,21 +48,20 @@ namespace telrara.Objects
             if (string.IsNullOrEmpty(str))
             {
                 // Empty input resets to the default pair rather than failing.
-                var tmp = default(KeyValuePair<string, double>);
-                return setValue(tmp);
+                return setValue(default(KeyValuePair<string, double>));
             }
             var splitResult = str.Split(new string[] { "&quot;" }, StringSplitOptions.RemoveEmptyEntries);
 
-            foreach (var str0 in splitResult)
+            foreach (var token in splitResult)
             {
                 // Tokens shorter than four or six characters make Substring throw.
-                if (str0.Substring(0, 4) == "Key=")
+                if (token.Substring(0, 4) == "Key=")
                 {
-                    key = str0.Substring(4);
+                    key = token.Substring(4);
                 }
-                else if (str0.Substring(0, 6) == "Value=")
+                else if (token.Substring(0, 6) == "Value=")
                 {
-                    value = str0.Substring(6);
+                    value = token.Substring(6);
                 }
             }
 
@@ -70,8 +69,7 @@ namespace telrara.Objects
             // TryStrToDouble leaves in it.
             CCommonFunctions.TryStrToDouble(value, out var val);
 
-            var tt = new KeyValuePair<string, double>(key, val);
-            return setValue(tt);
+            return setValue(new KeyValuePair<string, double>(key, val));
         }
 
         #endregion

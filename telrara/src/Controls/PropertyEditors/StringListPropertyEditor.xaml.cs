@@ -46,8 +46,7 @@ namespace telrara.Controls.PropertyEditors
 
 				// Requires a non-null CStringListProperty. A null value throws when Items is read,
 				// after _linkedProperty has already been replaced.
-				CStringListProperty plink = (CStringListProperty)_linkedProperty;
-				this.Data = plink.Items;
+				this.Data = ((CStringListProperty)_linkedProperty).Items;
 			}
 		}
 
@@ -78,9 +77,9 @@ namespace telrara.Controls.PropertyEditors
 				// With no linked property the chosen string is dropped and no change is reported.
 				if (this._linkedProperty != null)
 				{
-					CStringListProperty reader = (CStringListProperty)_linkedProperty;
-					reader.setValue(value);
-					reader.onValueChangedByUser();
+					CStringListProperty stringListProperty = (CStringListProperty)_linkedProperty;
+					stringListProperty.setValue(value);
+					stringListProperty.onValueChangedByUser();
 				}
 			}
 		}
