@@ -1,7 +1,7 @@
 /*
  * Routes queries to executor modules by operation code. Folders must be added with the static
  * addModuleFolder before initialize, which scans them once, initializes each executor found, hands
- * it the model and maps each of its codes to it. Queries come in through execute or as message 1
+ * it the model and maps each of its codes to it. Queries come in through execute or as a QUERY
  * on the message bus, and each one gets the shared model attached before its executor runs. The
  * folder list is shared by all controllers, while the code map belongs to one instance.
  */
@@ -25,7 +25,7 @@ namespace telrara.Executors
         {
             _model = ParameterBus.getParameter<IModel>("Model");
             loadExecutors();
-            MessageBus.subscribeToMessage(1, onQuery);
+            MessageBus.subscribeToMessage((int)MessageCode.QUERY, onQuery);
         }
 
         public void execute(IQuery query)

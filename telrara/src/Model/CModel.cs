@@ -5,6 +5,7 @@ using System.Timers;
 using telrara.Buses;
 using telrara.Common;
 using telrara.Executors;
+using telrara.Info;
 using telrara.Objects;
 
 namespace telrara.Model
@@ -535,7 +536,7 @@ namespace telrara.Model
         {
             if (!string.IsNullOrWhiteSpace(ParameterBus.getParameter("ProjectFileName", string.Empty)))
             {
-                var query = new CQuery(13);
+                var query = new CQuery((int)QueryCode.SAVE_PROJECT);
                 query.setParameter("IsAutoSaveProject", true);
                 MessageBus.sendQueryInMainThread(query);
             }
