@@ -96,10 +96,10 @@ namespace telrara.Executors
 
             LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "\nLoad Executors");
 
-            foreach (var str in _moduleFolders)
+            foreach (var folder in _moduleFolders)
             {
-                LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "Scan folder " + str);
-                moduleLoader.scanFolder(str, modules);
+                LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "Scan folder " + folder);
+                moduleLoader.scanFolder(folder, modules);
             }
 
             LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "Found modules: " + modules.Count);

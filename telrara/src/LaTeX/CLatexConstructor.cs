@@ -312,10 +312,10 @@ namespace LaTeX
         /// </summary>
         public CLatexTable(StringBuilder latex, string caption, params double[] ColsWidths) : base(latex)
         {
-            string[] types = caption.Split(new[] { System.Environment.NewLine, "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
-            if (types.Length> 0)
+            string[] captionLines = caption.Split(new[] { System.Environment.NewLine, "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            if (captionLines.Length> 0)
             {
-                foreach (string val in types)
+                foreach (string val in captionLines)
                 {
                     using (new CLatexParagraph(latex, val))
                     {

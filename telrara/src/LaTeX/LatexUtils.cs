@@ -48,7 +48,7 @@ namespace telrara.LaTeX
    
             // Closes a group that runs to the end of the string.
             if (wasPoly) res += "}";
-            var res2 = "";
+            var result = "";
             var specSymbols = new Dictionary<char, string>() { 
                     { '·', "\\cdot " },
                     { ',', "{,}" }
@@ -59,12 +59,12 @@ namespace telrara.LaTeX
             foreach (var c in res)
             {
                 if (specSymbols.Keys.Contains(c))
-                    res2 += specSymbols[c];
+                    result += specSymbols[c];
                 else
-                    res2 += c;
+                    result += c;
 
             }
-            return res2;
+            return result;
         }
     }
 }

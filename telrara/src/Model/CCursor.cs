@@ -19,11 +19,11 @@ namespace telrara.Model
         private void setCurrentObject(telrara.Objects.IObject obj)
         {
             // Compares by reference; setting the same object again sends no message.
-            var rr = (obj != _currentObject);
+            var isChanged = (obj != _currentObject);
             // The object is stored even while messages are turned off, so listeners can miss a
             // change.
             _currentObject = obj;
-            if (rr && _isChangeMessageEnabled)
+            if (isChanged && _isChangeMessageEnabled)
             {
                 MessageBus.sendMessage((int)MessageCode.CURSOR_CHANGED, obj);
             }

@@ -75,7 +75,7 @@ namespace telrara.Modules
                 int i = 0;
                 // Instances are collected apart and added only after all types are read, so an
                 // error in GetTypes adds nothing from this pass.
-                var moduleTypes = new List<T>();
+                var instances = new List<T>();
                 foreach (var type in asm.GetTypes())
                 {
                     i++;
@@ -86,8 +86,8 @@ namespace telrara.Modules
                         LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, $"Load type {i}: " + type.Name);
                         try
                         {
-                            var intanceType = (T)Activator.CreateInstance(type);
-                            moduleTypes.Add(intanceType);
+                            var instance = (T)Activator.CreateInstance(type);
+                            instances.Add(instance);
                         }
                         catch (Exception ex)
                         {
@@ -103,7 +103,7 @@ namespace telrara.Modules
                         }
                     }
                 }
-                modules.AddRange(moduleTypes);
+                modules.AddRange(instances);
             }
             catch (Exception ex)
             {
@@ -119,11 +119,11 @@ namespace telrara.Modules
                     // Second attempt: when some types fail to load, the ones that did load are
                     // still created.
                     LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "\nTRY 2");
-                    var asm2 = (from t in typeLoadException.Types where t != null select t);
+                    var loadedTypes = (from t in typeLoadException.Types where t != null select t);
 
-                    LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "Types count: " + asm2.Count());
+                    LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, "Types count: " + loadedTypes.Count());
                     int i = 0;
-                    foreach (var type in asm2)
+                    foreach (var type in loadedTypes)
                     {
                         i++;
                         if (isModuleType(type))
@@ -131,10 +131,10 @@ namespace telrara.Modules
                             LogBus.addRecord(MessagePriority.MESSAGE_PRIORITY_INFO, $"Load type {i}: " + type.Name);
                             try
                             {
-                                var intanceType = (T)Activator.CreateInstance(type);
+                                var instance = (T)Activator.CreateInstance(type);
                                 // Added directly, so a failure later in this loop keeps the
                                 // modules already made.
-                                modules.Add(intanceType);
+                                modules.Add(instance);
                             }
                             catch (Exception ex_internal)
                             {

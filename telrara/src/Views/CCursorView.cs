@@ -21,7 +21,7 @@ namespace telrara.Views
         /// <summary>
         /// Набор имен классов курсора, для которых необходимо отобразить представление
         /// </summary>
-        protected List<string> _viewVisibleFileNames;
+        protected List<string> _viewVisibleClassNames;
 
         #endregion
 
@@ -34,7 +34,7 @@ namespace telrara.Views
             base.initialize();
             // The set is recreated here, so names must be added through addSetVisibleClassName
             // only after base initialize has run.
-            _viewVisibleFileNames = new List<string>();
+            _viewVisibleClassNames = new List<string>();
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace telrara.Views
         public virtual void onCursorChanged()
         {
             //------------------------------------------------------------------
-            if (_viewVisibleFileNames.Count == 0) return;
+            if (_viewVisibleClassNames.Count == 0) return;
             //------------------------------------------------------------------
 
             IObject currentObject = getCurrentObject();
@@ -56,7 +56,7 @@ namespace telrara.Views
 
             // Matching uses the short type name without its namespace, so classes of the same name
             // in different namespaces count the same.
-            if (_viewVisibleFileNames.Contains(currentObject.GetType().Name) &&
+            if (_viewVisibleClassNames.Contains(currentObject.GetType().Name) &&
                 additionalVisibleCheck(currentObject))
             {
                 setControlsVisible(true);
@@ -77,7 +77,7 @@ namespace telrara.Views
                 for (int i = 0; i < objects.Length; i++)
                 {
                     IObject childObject = objects[i];
-                    if (!_viewVisibleFileNames.Contains(childObject.GetType().Name))
+                    if (!_viewVisibleClassNames.Contains(childObject.GetType().Name))
                     {
                         visible = false;
                         break;
@@ -112,7 +112,7 @@ namespace telrara.Views
         /// </summary>
         protected void addSetVisibleClassName(string className)
         {
-            _viewVisibleFileNames.Add(className);
+            _viewVisibleClassNames.Add(className);
         }
 
         #endregion

@@ -99,16 +99,16 @@ namespace telrara.Views
                 _propertyBar.clear();
                 if (currentObject == null) return;
 
-                IProperty[] array = currentObject.getProperties();
+                IProperty[] properties = currentObject.getProperties();
 
                 // This and the null check above return before the extra panel is appended, so that
                 // panel is shown only for an object with properties.
-                if (array.Length == 0) return;
+                if (properties.Length == 0) return;
 
                 // Hidden properties are dropped before grouping, so a category whose properties
                 // are all hidden gets no panel. Categories sort by their key with the default
                 // comparer.
-                var groupOfProperties = from property in array
+                var groupOfProperties = from property in properties
                                         where property.IsVisible == true
                                         group property by property.Category into categoryGroup
                                         orderby categoryGroup.Key

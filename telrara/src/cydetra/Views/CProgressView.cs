@@ -42,14 +42,14 @@ namespace cydetra.Views
             if (_dialog == null)
                 return;
 
-            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
-            if (MainWindow == null)
+            Window mainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
+            if (mainWindow == null)
                 return;
             // Re-enters itself on the UI thread, so Close always runs where the window was
             // created.
-            if (!MainWindow.Dispatcher.CheckAccess())
+            if (!mainWindow.Dispatcher.CheckAccess())
             {
-                MainWindow.Dispatcher.Invoke(closeDialog);
+                mainWindow.Dispatcher.Invoke(closeDialog);
                 return;
             }
 
@@ -69,12 +69,12 @@ namespace cydetra.Views
             if (info == null)
                 return;
 
-            Window MainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
-            if (MainWindow == null)
+            Window mainWindow = ParameterBus.getParameter<Window>("MainWindow", null);
+            if (mainWindow == null)
                 return;
-            if (!MainWindow.Dispatcher.CheckAccess())
+            if (!mainWindow.Dispatcher.CheckAccess())
             {
-                MainWindow.Dispatcher.Invoke(() => onMessage(arg));
+                mainWindow.Dispatcher.Invoke(() => onMessage(arg));
                 return;
             }
             // Stops a pending close from an earlier message, so the new timeout counts from now.
