@@ -90,14 +90,12 @@ namespace telrara.Buses
 
 		public static void sendQuery(int queryCode)
 		{
-			CQuery query = new CQuery(queryCode);
-			sendMessage((int)MessageCode.QUERY, query);
+			sendMessage((int)MessageCode.QUERY, new CQuery(queryCode));
 		}
 
 		public static void sendQuery(int queryCode, string parameterName, object parameterValue)
 		{
-			CQuery query = new CQuery(queryCode, parameterName, parameterValue);
-			sendMessage((int)MessageCode.QUERY, query);
+			sendMessage((int)MessageCode.QUERY, new CQuery(queryCode, parameterName, parameterValue));
 		}
 
 		/// <summary>

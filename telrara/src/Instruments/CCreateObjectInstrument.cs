@@ -36,7 +36,7 @@ namespace telrara.Instruments
         public override void select()
         {
             base.select();
-            var firstObj = default(IObject);
+            IObject firstObj = null;
             var parentObj = getCurrentObject();
             foreach (var className in _classNames)
             {

@@ -73,8 +73,7 @@ namespace telrara.Instruments
                     continue;
                 instrument.Model = _model;
                 instrument.initialize();
-                var componentNames = instrument.getComponentNames();
-                foreach(var componentName in componentNames)
+                foreach(var componentName in instrument.getComponentNames())
                 {
                     var query = new CQuery((int)QueryCode.GET_COMPONENT_BY_NAME, "ComponentName", componentName);
                     MessageBus.sendQuery(query);

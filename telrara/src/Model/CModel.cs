@@ -61,8 +61,7 @@ namespace telrara.Model
                 if ((obj.IsUseNumericID) &&
                     (obj.NumericID < 0))
                 {
-                    var newID = getFreeNumericID(obj);
-                    obj.NumericID = newID;
+                    obj.NumericID = getFreeNumericID(obj);
                 }
             }
             setModelChanged(true);
@@ -71,8 +70,7 @@ namespace telrara.Model
         {
             if (obj == null)
                 return;
-            var removedObjects = new List<IObject>() { obj };
-            removeObjects(removedObjects);
+            removeObjects(new List<IObject>() { obj });
         }
         /// <summary>
         /// Removes the given objects together with all their children and with owners that must be
@@ -474,8 +472,7 @@ namespace telrara.Model
                         maxNumId = currNumId;
                 }
             }
-            maxNumId += 1;
-            return maxNumId;
+            return maxNumId + 1;
         }
 
         /// <summary>

@@ -103,8 +103,7 @@ namespace telrara.Views
 
                 view.Model = _model;
 
-                string[] names = view.getComponentNames();
-                foreach (string componentName in names)
+                foreach (string componentName in view.getComponentNames())
                 {
                     // Each component is looked up by name through a bus query, and the answer is
                     // read back from the "Component" parameter after sendQuery returns. A missing

@@ -191,7 +191,7 @@ namespace telrara.Views.TreeView
                 }
                 catch
                 {
-                    return default(T);
+                    return null;
                 }
             }
             while (current != null);
@@ -371,8 +371,7 @@ namespace telrara.Views.TreeView
         {
             base.onCursorChanged();
 
-            IObject obj = getCurrentObject();
-            selectNode(obj);
+            selectNode(getCurrentObject());
         }
 
         private void updateTree()
@@ -446,9 +445,7 @@ namespace telrara.Views.TreeView
                 saveItemExpandedState(item, isExpandedTable);
             }
 
-            List<TreeViewItem> treeViewItems = createTreeItems(items, isExpandedTable);
-
-            _trv.ItemsSource = treeViewItems;
+            _trv.ItemsSource = createTreeItems(items, isExpandedTable);
         }
 
         /// <summary>
