@@ -251,7 +251,7 @@ namespace telrara.Project
         /// <returns></returns>
         private IObject createObjectByClassName(string className)
         {
-            // The object is created by whatever answers CREATE_OBJECT_BY_CLASS_NAME on the bus;
+            // The object is created by whatever answers CREATE_OBJECT on the bus;
             // null means no class was found.
             CQuery args = new CQuery((int)QueryCode.CREATE_OBJECT);
             args.setParameter("ClassName", className); // Класс.

@@ -1,5 +1,5 @@
 /*
- * Shows a progress dialog whenever an IProgressInfo arrives on the MT_PROGRESS message and closes
+ * Shows a progress dialog whenever an IProgressInfo arrives on the SHOW_PROGRESS message and closes
  * it after the message's timeout. initialize must run first, because it creates the timer and
  * subscribes onMessage. The dialog is created and closed only on the main window's dispatcher
  * thread, and each new message restarts the close timer.
