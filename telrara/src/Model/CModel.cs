@@ -5,6 +5,7 @@ using System.Timers;
 using telrara.Buses;
 using telrara.Common;
 using telrara.Executors;
+using telrara.Info;
 using telrara.Objects;
 
 namespace telrara.Model
@@ -60,8 +61,7 @@ namespace telrara.Model
                 if ((obj.IsUseNumericID) &&
                     (obj.NumericID < 0))
                 {
-                    var newID = getFreeNumericID(obj);
-                    obj.NumericID = newID;
+                    obj.NumericID = getFreeNumericID(obj);
                 }
             }
             setModelChanged(true);
@@ -70,8 +70,7 @@ namespace telrara.Model
         {
             if (obj == null)
                 return;
-            var removedObjects = new List<IObject>() { obj };
-            removeObjects(removedObjects);
+            removeObjects(new List<IObject>() { obj });
         }
         /// <summary>
         /// Removes the given objects together with all their children and with owners that must be
@@ -473,8 +472,7 @@ namespace telrara.Model
                         maxNumId = currNumId;
                 }
             }
-            maxNumId += 1;
-            return maxNumId;
+            return maxNumId + 1;
         }
 
         /// <summary>
@@ -535,7 +533,7 @@ namespace telrara.Model
         {
             if (!string.IsNullOrWhiteSpace(ParameterBus.getParameter("ProjectFileName", string.Empty)))
             {
-                var query = new CQuery(13);
+                var query = new CQuery((int)QueryCode.SAVE_PROJECT);
                 query.setParameter("IsAutoSaveProject", true);
                 MessageBus.sendQueryInMainThread(query);
             }
