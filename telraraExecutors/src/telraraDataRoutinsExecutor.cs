@@ -1,5 +1,6 @@
 using telrara.Data;
 using telrara.Data.Filters;
+using telrara.Info;
 using System.Collections.Generic;
 
 namespace telrara.Executors
@@ -11,16 +12,16 @@ namespace telrara.Executors
         {
             base.initialize();
             _collector = new CDataCollector();
-            addOperationCode(6);
-            addOperationCode(7);
-            addOperationCode(8);
-            addOperationCode(9);
-            addOperationCode(26);
-            addOperationCode(17);
-            addOperationCode(18);
-            addOperationCode(22);
-            addOperationCode(23);
-            addOperationCode(24);
+            addOperationCode((int)QueryCode.ADD_DATA_RECORD);
+            addOperationCode((int)QueryCode.ADD_DATA_RECORDS);
+            addOperationCode((int)QueryCode.GET_RECORDS);
+            addOperationCode((int)QueryCode.REMOVE_ALL_RECORDS);
+            addOperationCode((int)QueryCode.REMOVE_RECORDS);
+            addOperationCode((int)QueryCode.GET_RELATIVE_TIME_VALUE_GREATER);
+            addOperationCode((int)QueryCode.GET_RELATIVE_TIME_VALUE_LOWER);
+            addOperationCode((int)QueryCode.GET_ALL_DATA);
+            addOperationCode((int)QueryCode.SET_ALL_DATA);
+            addOperationCode((int)QueryCode.DUBLICATE_DATA_SECTION);
         }
 
         public override bool isCreatable()
@@ -34,34 +35,34 @@ namespace telrara.Executors
                 return;
             switch (query.OperationCode)
             {
-                case 6:
+                case (int)QueryCode.ADD_DATA_RECORD:
                     addDataRecord(query);
                     break;
-                case 7:
+                case (int)QueryCode.ADD_DATA_RECORDS:
                     addDataRecords(query);
                     break;
-                case 8:
+                case (int)QueryCode.GET_RECORDS:
                     getRecords(query);
                     break;
-                case 9:
+                case (int)QueryCode.REMOVE_ALL_RECORDS:
                     removeAllRecords(query);
                     break;
-                case 26:
+                case (int)QueryCode.REMOVE_RECORDS:
                     removeRecords(query);
                     break;
-                case 17:
+                case (int)QueryCode.GET_RELATIVE_TIME_VALUE_GREATER:
                     getRelativeTimeValueGreater(query);
                     break;
-                case 18:
+                case (int)QueryCode.GET_RELATIVE_TIME_VALUE_LOWER:
                     getRelativeTimeValueLower(query);
                     break;
-                case 22:
+                case (int)QueryCode.GET_ALL_DATA:
                     getAllData(query);
                     break;
-                case 23:
+                case (int)QueryCode.SET_ALL_DATA:
                     setAllData(query);
                     break;
-                case 24:
+                case (int)QueryCode.DUBLICATE_DATA_SECTION:
                     dublicateDataSection(query);
                     break;
             }

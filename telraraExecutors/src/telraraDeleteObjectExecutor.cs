@@ -1,4 +1,5 @@
 using telrara.Objects;
+using telrara.Info;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,7 @@ namespace telrara.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(12);
+            addOperationCode((int)QueryCode.DELETE_OBJECT);
         }
 
         public override bool isCreatable()

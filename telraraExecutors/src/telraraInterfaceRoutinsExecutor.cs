@@ -1,4 +1,5 @@
 using telrara.Executors;
+using telrara.Info;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,8 +11,8 @@ namespace telrara.Executors
 		public override void initialize()
 		{
 			base.initialize();
-			addOperationCode(5);
-			addOperationCode(19);
+			addOperationCode((int)QueryCode.GET_COMPONENT_BY_NAME);
+			addOperationCode((int)QueryCode.LOCALIZE_WINDOW);
 		}
 
 		public override bool isCreatable()
@@ -24,10 +25,10 @@ namespace telrara.Executors
 				return;
 			switch (query.OperationCode)
 			{
-				case 5:
+				case (int)QueryCode.GET_COMPONENT_BY_NAME:
 					getComponentByName(query);
 					break;
-				case 19:
+				case (int)QueryCode.LOCALIZE_WINDOW:
 					localizeWindow(query);
 					break;
 			}

@@ -1,3 +1,4 @@
+using telrara.Info;
 using System;
 using System.Windows;
 
@@ -14,13 +15,13 @@ namespace telrara.Executors
             _unlockTimer.Interval = 30000;
             _unlockTimer.Enabled = false;
             _unlockTimer.Elapsed += _unlockTimer_Elapsed;
-            addOperationCode(27);
-            addOperationCode(28);
+            addOperationCode((int)QueryCode.SET_LONG_OPERATION_START);
+            addOperationCode((int)QueryCode.SET_LONG_OPERATION_END);
 
-            telrara.Buses.MessageBus.subscribeToMessage(16, new Action<object>(onLongOperationMessage));
-            telrara.Buses.MessageBus.subscribeToMessage(14, new Action<object>(onLongOperationMessage));
-            telrara.Buses.MessageBus.subscribeToMessage(18, new Action<object>(onLongOperationMessage));
-            telrara.Buses.MessageBus.subscribeToMessage(17, new Action<object>(onLongOperationMessage));
+            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LONG_OPERATION_LIVE_MESSAGE, new Action<object>(onLongOperationMessage));
+            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.SHOW_PROGRESS, new Action<object>(onLongOperationMessage));
+            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LOG_LAST_STRING_MESSAGE, new Action<object>(onLongOperationMessage));
+            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LOG_VIEW_MESSAGE, new Action<object>(onLongOperationMessage));
         }
         void onLongOperationMessage(object arg)
         {
@@ -47,10 +48,10 @@ namespace telrara.Executors
                 return;
             switch (query.OperationCode)
             {
-                case 27:
+                case (int)QueryCode.SET_LONG_OPERATION_START:
                     startLongOperation(query);
                     break;
-                case 28:
+                case (int)QueryCode.SET_LONG_OPERATION_END:
                     endLongOperation(query);
                     break;
 

@@ -1,5 +1,6 @@
 using telrara.Model;
 using telrara.Objects;
+using telrara.Info;
 using System;
 
 namespace telrara.Executors
@@ -9,13 +10,13 @@ namespace telrara.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(3);
-            addOperationCode(4);
-            addOperationCode(10);
-            addOperationCode(11);
-            addOperationCode(16);
-            addOperationCode(20);
-            addOperationCode(25);
+            addOperationCode((int)QueryCode.CLEAR_MODEL);
+            addOperationCode((int)QueryCode.CREATE_DEFAULT_OBJECTS);
+            addOperationCode((int)QueryCode.SET_CURRENT_OBJECT);
+            addOperationCode((int)QueryCode.GET_CURRENT_OBJECT);
+            addOperationCode((int)QueryCode.RESTORE_POINTERS);
+            addOperationCode((int)QueryCode.EXECUTE_AFTER_LOAD);
+            addOperationCode((int)QueryCode.SET_CURSOR_TO_DEFAULT_OBJECT);
         }
 
         public override bool isCreatable()
@@ -29,25 +30,25 @@ namespace telrara.Executors
                 return;
             switch (query.OperationCode)
             {
-                case 3:
+                case (int)QueryCode.CLEAR_MODEL:
                     clearModel(query);
                     break;
-                case 4:
+                case (int)QueryCode.CREATE_DEFAULT_OBJECTS:
                     createDefaultObjects(query);
                     break;
-                case 10:
+                case (int)QueryCode.SET_CURRENT_OBJECT:
                     setCurrentObject(query);
                     break;
-                case 11:
+                case (int)QueryCode.GET_CURRENT_OBJECT:
                     getCurrentObject(query);
                     break;
-                case 16:
+                case (int)QueryCode.RESTORE_POINTERS:
                     restorePointers(query);
                     break;
-                case 20:
+                case (int)QueryCode.EXECUTE_AFTER_LOAD:
                     executeAfterLoad(query);
                     break;
-                case 25:
+                case (int)QueryCode.SET_CURSOR_TO_DEFAULT_OBJECT:
                     setCursorToDefaultObject(query);
                     break;
             }
@@ -64,8 +65,8 @@ namespace telrara.Executors
             IObject parent = null;
             foreach (string className in classNames)
             {
-                IQuery createObjectQuery = new CQuery(1, "ClassName", className);
-                telrara.Buses.MessageBus.sendMessage(1, createObjectQuery);
+                IQuery createObjectQuery = new CQuery((int)QueryCode.CREATE_OBJECT, "ClassName", className);
+                telrara.Buses.MessageBus.sendMessage((int)MessageCode.QUERY, createObjectQuery);
                 IObject child = createObjectQuery.getParameter<IObject>("Object");
                 if (child != null)
                 {

@@ -46,7 +46,7 @@ namespace telrara.Executors
                 CQuery resetUndoRedoStackQuery = new CQuery((int)QueryCode.RESET_UNDO_REDO_STACK);
                 MessageBus.sendMessage((int)MessageCode.QUERY, resetUndoRedoStackQuery);
 
-                CQuery initialQuery = new CQuery(4);
+                CQuery initialQuery = new CQuery((int)QueryCode.CREATE_DEFAULT_OBJECTS);
                 MessageBus.sendMessage((int)MessageCode.QUERY, initialQuery);
 
                 // Cleared after the initial population so the objects created for the new project

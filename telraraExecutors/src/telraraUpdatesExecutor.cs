@@ -1,5 +1,6 @@
 using telrara.Controls;
 using telrara.Utils;
+using telrara.Info;
 using System;
 using System.IO;
 using System.Net;
@@ -13,7 +14,7 @@ namespace telrara.Executors
         public override void initialize()
         {
             base.initialize();
-            addOperationCode(29);
+            addOperationCode((int)QueryCode.CHECK_UPDATES);
         }
 
         public override bool isCreatable()
@@ -109,11 +110,11 @@ namespace telrara.Executors
 
             Action<string> downloadDelegate = downloadUpdates;
             downloadDelegate.BeginInvoke(updatesUrl, new AsyncCallback(onDownloadFinished), updatesUrl);
-            telrara.Buses.MessageBus.sendQuery(27);
+            telrara.Buses.MessageBus.sendQuery((int)QueryCode.SET_LONG_OPERATION_START);
         }
         void onDownloadFinished(IAsyncResult result)
         {
-            telrara.Buses.MessageBus.sendQuery(28);
+            telrara.Buses.MessageBus.sendQuery((int)QueryCode.SET_LONG_OPERATION_END);
             string fileName = result.AsyncState as string;
             if (string.IsNullOrWhiteSpace(fileName))
                 return;
@@ -184,7 +185,7 @@ namespace telrara.Executors
             info.Timeout = 5;
             if (procent >= 100)
                 info.Timeout = 0;
-            telrara.Buses.MessageBus.sendMessage(14, info);
+            telrara.Buses.MessageBus.sendMessage((int)MessageCode.SHOW_PROGRESS, info);
         }
     }
 }
