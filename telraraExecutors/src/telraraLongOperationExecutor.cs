@@ -18,10 +18,10 @@ namespace telrara.Executors
             addOperationCode((int)QueryCode.SET_LONG_OPERATION_START);
             addOperationCode((int)QueryCode.SET_LONG_OPERATION_END);
 
-            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LONG_OPERATION_LIVE_MESSAGE, new Action<object>(onLongOperationMessage));
-            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.SHOW_PROGRESS, new Action<object>(onLongOperationMessage));
-            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LOG_LAST_STRING_MESSAGE, new Action<object>(onLongOperationMessage));
-            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LOG_VIEW_MESSAGE, new Action<object>(onLongOperationMessage));
+            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LONG_OPERATION_LIVE_MESSAGE, onLongOperationMessage);
+            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.SHOW_PROGRESS, onLongOperationMessage);
+            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LOG_LAST_STRING_MESSAGE, onLongOperationMessage);
+            telrara.Buses.MessageBus.subscribeToMessage((int)MessageCode.LOG_VIEW_MESSAGE, onLongOperationMessage);
         }
         void onLongOperationMessage(object arg)
         {

@@ -101,10 +101,7 @@ namespace telrara.Executors
 
         void setCursorToDefaultObject(IQuery query)
         {
-            IObject defaultObject = _model.getObjectPredicate(new Func<IObject, bool>(
-                (IObject obj) => { return obj.isDefaultSelectedObject(); }
-                )
-            );
+            IObject defaultObject = _model.getObjectPredicate(obj => obj.isDefaultSelectedObject());
 
             if (defaultObject != null)
             {

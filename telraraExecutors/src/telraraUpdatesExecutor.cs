@@ -109,7 +109,7 @@ namespace telrara.Executors
             }
 
             Action<string> downloadDelegate = downloadUpdates;
-            downloadDelegate.BeginInvoke(updatesUrl, new AsyncCallback(onDownloadFinished), updatesUrl);
+            downloadDelegate.BeginInvoke(updatesUrl, onDownloadFinished, updatesUrl);
             telrara.Buses.MessageBus.sendQuery((int)QueryCode.SET_LONG_OPERATION_START);
         }
         void onDownloadFinished(IAsyncResult result)
