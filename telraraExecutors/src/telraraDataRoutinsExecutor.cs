@@ -84,8 +84,7 @@ namespace telrara.Executors
         {
             string sectionId = query.getParameter<string>("SectionId", string.Empty);
             string sourceId = query.getParameter<string>("SourceId", string.Empty);
-            List<IDataRecord> result = _collector.getData(sectionId, sourceId);
-            query.setParameter("DataRecords", result);
+            query.setParameter("DataRecords", _collector.getData(sectionId, sourceId));
         }
         void removeAllRecords(IQuery query)
         {
@@ -157,7 +156,7 @@ namespace telrara.Executors
         }
         void setAllData(IQuery query)
         {
-            System.Collections.Generic.Dictionary<string, List<IDataRecord>> data = query.getParameter<System.Collections.Generic.Dictionary<string, List<IDataRecord>>>("Data");
+            Dictionary<string, List<IDataRecord>> data = query.getParameter<Dictionary<string, List<IDataRecord>>>("Data");
             _collector.setAllData(data);
         }
         void dublicateDataSection(IQuery query)

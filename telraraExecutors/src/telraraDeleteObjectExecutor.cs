@@ -91,7 +91,7 @@ namespace telrara.Executors
                         return;
                     }
 
-                    _model.Cursor.Object = lastSisterObj = child;
+                    _model.Cursor.Object = child;
                     return;
                 }
 

@@ -39,11 +39,10 @@ namespace telrara.Executors
             if (_mainWindow == null)
                 _mainWindow = telrara.Buses.ParameterBus.getParameter<Window>("MainWindow");
 
-            object comp = null;
             string compName = query.getParameter<string>("ComponentName");
-            comp = _mainWindow.FindName(compName);
+            object comp = _mainWindow.FindName(compName);
             if (comp == null)
-                comp = LogicalTreeHelper.FindLogicalNode(_mainWindow, compName as string);
+                comp = LogicalTreeHelper.FindLogicalNode(_mainWindow, compName);
             query.setParameter("Component", comp);
         }
 

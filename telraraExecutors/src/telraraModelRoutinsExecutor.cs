@@ -70,8 +70,7 @@ namespace telrara.Executors
                 IObject child = createObjectQuery.getParameter<IObject>("Object");
                 if (child != null)
                 {
-                    IObject roParent = child.castToParent(parent);
-                    child.setParent(roParent);
+                    child.setParent(child.castToParent(parent));
                 }
                 parent = child;
             }
@@ -79,14 +78,12 @@ namespace telrara.Executors
 
         void setCurrentObject(IQuery query)
         {
-            IObject obj = query.getParameter<IObject>("Object");
-            _model.Cursor.Object = obj;
+            _model.Cursor.Object = query.getParameter<IObject>("Object");
         }
 
         void getCurrentObject(IQuery query)
         {
-            IObject obj = _model.Cursor.Object;
-            query.setParameter("Object", obj);
+            query.setParameter("Object", _model.Cursor.Object);
         }
 
         void restorePointers(IQuery query)

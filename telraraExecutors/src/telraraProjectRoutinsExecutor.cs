@@ -515,7 +515,6 @@ namespace telrara.Executors
 
             try
             {
-                ProjectPackageManager packageManager = new ProjectPackageManager();
                 updateProgress("LoadingProject", 0);
 
                 Dictionary<string, string> projectInfo = new Dictionary<string, string>();
