@@ -39,8 +39,8 @@ namespace telrara.Executors
                 ParameterBus.setParameter(ParameterNames.PROJECT_NAME, Resources.NewProject);
 
                 CQuery closeProjectQuery = new CQuery((int)QueryCode.CLEAR_MODEL);
-                // Sent as max-priority queries so the close and undo reset run ahead of queued
-                // work, before the model is repopulated.
+                // Sent as queries so the close and undo reset run before the model is
+                // repopulated.
                 MessageBus.sendMessage((int)MessageCode.QUERY, closeProjectQuery);
 
                 CQuery resetUndoRedoStackQuery = new CQuery((int)QueryCode.RESET_UNDO_REDO_STACK);

@@ -230,7 +230,7 @@ namespace telrara.Executors
 
             MessageBus.sendMessage((int)MessageCode.PROJECT_OPEN_FINISHED, null);
             MessageBus.sendMessage((int)MessageCode.UPDATE_ALL_VIEWS, null);
-            // Runs only after OPENED_PROJECT and the view refresh, so it works on the fully loaded
+            // Runs only after PROJECT_OPEN_FINISHED and the view refresh, so it works on the fully loaded
             // model.
             MessageBus.sendQuery((int)QueryCode.COMPUTE_CONNECTED);
             GC.Collect();
@@ -339,7 +339,7 @@ namespace telrara.Executors
                     CQuery getDataQuery = new CQuery((int)QueryCode.GET_ALL_DATA);
                     MessageBus.sendQuery(getDataQuery);
                     // The dataset comes from whichever data readers answer
-                    // GET_DATA_FROM_DATAREADERS. This method serializes whatever dictionary is
+                    // GET_ALL_DATA. This method serializes whatever dictionary is
                     // returned.
                     Dictionary<string, List<IDataRecord>> dataset = getDataQuery.getParameter<Dictionary<string, List<IDataRecord>>>(ParameterNames.DATA);
 
@@ -657,7 +657,7 @@ namespace telrara.Executors
                     MessageBus.sendQuery(saveProjectQuery);
                     isOperationCancelled = saveProjectQuery.getParameter<bool>(ParameterNames.IS_OPERATION_CANCELLED, false);
                     // The save runs in the background, so the caller is told to wait for
-                    // SAVED_PROJECT before closing.
+                    // PROJECT_SAVE_FINISHED before closing.
                     query.setParameter(ParameterNames.WAIT_SAVE_FINISHED, true);
                 }
                 else if (dr == MessageBoxResult.Cancel)
