@@ -25,7 +25,7 @@ namespace telrara.Executors
             if (query == null)
                 return;
 
-            IObject lastSisterObj = null;
+            IObject lastParentObj = null;
 
             List<IObject> objects = query.getParameter<List<IObject>>("Objects", null);
             if(objects == null)
@@ -45,14 +45,14 @@ namespace telrara.Executors
                         if (o.isCanBeDeleted())
                         {
                             objects.Add(o);
-                            lastSisterObj = o.getParent();
+                            lastParentObj = o.getParent();
                         }
                     }
                 }
                 else
                 {
                     objects.Add(ob);
-                    lastSisterObj = ob.getParent();
+                    lastParentObj = ob.getParent();
                 }
             }
             if (objects.Count == 0)
@@ -82,12 +82,12 @@ namespace telrara.Executors
             bool isChangeCursorAfterDeleting = query.getParameter<bool>("IsChangeCursorAfterDeleting", false);
             if (isChangeCursorAfterDeleting)
             {
-                if (lastSisterObj != null)
+                if (lastParentObj != null)
                 {
-                    IObject child = lastSisterObj.getChild<IObject>();
+                    IObject child = lastParentObj.getChild<IObject>();
                     if (child == null)
                     {
-                        _model.Cursor.Object = lastSisterObj;
+                        _model.Cursor.Object = lastParentObj;
                         return;
                     }
 
@@ -97,9 +97,9 @@ namespace telrara.Executors
 
                 List<IObject> allObjects = _model.getAllObjects();
                 if (allObjects != null && allObjects.Count > 0)
-                    lastSisterObj = allObjects.First();
+                    lastParentObj = allObjects.First();
 
-                _model.Cursor.Object = lastSisterObj;
+                _model.Cursor.Object = lastParentObj;
             }
         }
     }

@@ -89,16 +89,16 @@ namespace telrara.Executors
                 ContentControl content = uiElement as ContentControl;
                 if (content != null && !(content is TabItem))
                 {
-                    var v = content.Content;
-                    if (v != null)
+                    var contentValue = content.Content;
+                    if (contentValue != null)
                     {
-                        if (v is string)
+                        if (contentValue is string)
                         {
                             content.Content = localizeElementString(content.Content as string);
                         }
-                        else if (v is TextBlock)
+                        else if (contentValue is TextBlock)
                         {
-                            TextBlock tb = v as TextBlock;
+                            TextBlock tb = contentValue as TextBlock;
                             tb.Text = localizeElementString(tb.Text);
                         }
                     }
