@@ -1,4 +1,5 @@
 using telrara.Executors;
+using telrara.Info;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,8 +11,8 @@ namespace telrara.Executors
 		public override void initialize()
 		{
 			base.initialize();
-			addOperationCode(5);
-			addOperationCode(19);
+			addOperationCode((int)QueryCode.GET_COMPONENT_BY_NAME);
+			addOperationCode((int)QueryCode.LOCALIZE_WINDOW);
 		}
 
 		public override bool isCreatable()
@@ -24,10 +25,10 @@ namespace telrara.Executors
 				return;
 			switch (query.OperationCode)
 			{
-				case 5:
+				case (int)QueryCode.GET_COMPONENT_BY_NAME:
 					getComponentByName(query);
 					break;
-				case 19:
+				case (int)QueryCode.LOCALIZE_WINDOW:
 					localizeWindow(query);
 					break;
 			}
@@ -38,11 +39,10 @@ namespace telrara.Executors
             if (_mainWindow == null)
                 _mainWindow = telrara.Buses.ParameterBus.getParameter<Window>("MainWindow");
 
-            object comp = null;
             string compName = query.getParameter<string>("ComponentName");
-            comp = _mainWindow.FindName(compName);
+            object comp = _mainWindow.FindName(compName);
             if (comp == null)
-                comp = LogicalTreeHelper.FindLogicalNode(_mainWindow, compName as string);
+                comp = LogicalTreeHelper.FindLogicalNode(_mainWindow, compName);
             query.setParameter("Component", comp);
         }
 
@@ -89,16 +89,16 @@ namespace telrara.Executors
                 ContentControl content = uiElement as ContentControl;
                 if (content != null && !(content is TabItem))
                 {
-                    var v = content.Content;
-                    if (v != null)
+                    var contentValue = content.Content;
+                    if (contentValue != null)
                     {
-                        if (v is string)
+                        if (contentValue is string)
                         {
                             content.Content = localizeElementString(content.Content as string);
                         }
-                        else if (v is TextBlock)
+                        else if (contentValue is TextBlock)
                         {
-                            TextBlock tb = v as TextBlock;
+                            TextBlock tb = contentValue as TextBlock;
                             tb.Text = localizeElementString(tb.Text);
                         }
                     }

@@ -39,14 +39,14 @@ namespace telrara.Executors
                 ParameterBus.setParameter(ParameterNames.PROJECT_NAME, Resources.NewProject);
 
                 CQuery closeProjectQuery = new CQuery((int)QueryCode.CLEAR_MODEL);
-                // Sent as max-priority queries so the close and undo reset run ahead of queued
-                // work, before the model is repopulated.
+                // Sent as queries so the close and undo reset run before the model is
+                // repopulated.
                 MessageBus.sendMessage((int)MessageCode.QUERY, closeProjectQuery);
 
                 CQuery resetUndoRedoStackQuery = new CQuery((int)QueryCode.RESET_UNDO_REDO_STACK);
                 MessageBus.sendMessage((int)MessageCode.QUERY, resetUndoRedoStackQuery);
 
-                CQuery initialQuery = new CQuery(4);
+                CQuery initialQuery = new CQuery((int)QueryCode.CREATE_DEFAULT_OBJECTS);
                 MessageBus.sendMessage((int)MessageCode.QUERY, initialQuery);
 
                 // Cleared after the initial population so the objects created for the new project
